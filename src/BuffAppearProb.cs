@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class BuffAppearProb {
+	private int id;
+	private int appearProb;
+	public int AppearProb {
+		get {
+			return appearProb;
+		}
+		set {
+			appearProb = value;
+		}
+	}
+	private int prob;
+	public int Prob {
+		get {
+			return prob;
+		}
+		set {
+			prob = value;
+		}
+	}
+
+	private int startScope;
+	public int StartScope {
+		get {
+			return startScope;
+		}
+		set {
+			startScope = value;
+		}
+	}
+	
+	private int endScope;
+	public int EndScope {
+		get {
+			return endScope;
+		}
+		set {
+			endScope = value;
+		}
+	}
+
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class ChapterStar : MonoBehaviour {
+	
+	public UILabel label;
+	private int maxLevel = 1;
+
+	// Use this for initialization
+	void Start () {
+		Refresh ();
+	}
+
+	public void Refresh(){
+		int totalLevel = Player.Instance.MaxChapterId;
+		label.text = Player.Instance.GetTotalStar () + "/" + ((totalLevel - 1) * 3 + (Player.Instance.MaxStageId + 1) * 3);
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class HouseButton : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+    void OnClick()
+    {
+        Player.Instance.LastSceneName = Application.loadedLevelName;
+        Application.LoadLevel("CannonListSence");
+    }
+}
