@@ -1,0 +1,3 @@
+public class GoldStage {
+	public int Gold { get; set; }
+}

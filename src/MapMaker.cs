@@ -1,0 +1,4 @@
+public class MapMaker
+{
+    public static int LevelToMake = 1;
+}

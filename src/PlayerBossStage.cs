@@ -1,0 +1,4 @@
+public class PlayerBossStage {
+	public int Star { get; set; }
+	public int Score { get; set; }
+}

@@ -1,0 +1,5 @@
+public class PlayerCannon {
+	public int Id { get; set; }
+	public int CannonId { get; set; }
+	public int Level { get; set; }
+}

@@ -1,0 +1,3 @@
+public static class RankInfoMgr {
+	public static PlayerFriendsInfo playerFriendsInfo;
+}

@@ -1,0 +1,3 @@
+public static class ScoreRankInfoMgr {
+	public static object playerRankInfos;
+}

@@ -1,0 +1,3 @@
+public class StageGoods {
+	public int Id { get; set; }
+}

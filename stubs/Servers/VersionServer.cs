@@ -1,0 +1,50 @@
+// Stand-in for the game's version/download server (downloads.example): HTTP on 127.0.0.1, the version JSON and a resource zip.
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+public static class VersionServer
+{
+    /// <summary>The versions announced; null announces the game's own (data/version), so no update.</summary>
+    public static string ProgramVersion, ResourceVersion;
+
+    public static int Start()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        var http = new HttpListener();
+        http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        http.Start();
+        new Thread(() => { while (true) Answer(http.GetContext()); }) { IsBackground = true }.Start();
+        return port;
+    }
+
+    static void Answer(HttpListenerContext c)
+    {
+        string[] local = CompareVersion.GetLoaclVersion().Split(',');
+        string resource = ResourceVersion ?? local[0];
+        byte[] zip = Zip();
+        int steps = int.Parse(resource.Substring(resource.IndexOf('.') + 1));
+        byte[] body = c.Request.Url.AbsolutePath.EndsWith(".zip") ? zip : Encoding.UTF8.GetBytes(
+            "{\"program_version\":\"" + (ProgramVersion ?? local[1]) + "\",\"resource_version\":\"" + resource +
+            "\",\"url\":\"http://downloads.example/game/resource.zip\",\"resource_version_size\":[" + string.Join(",", Enumerable.Repeat(zip.Length, steps)) + "]}");
+        c.Response.OutputStream.Write(body);
+        c.Response.Close();
+    }
+
+    /// <summary>The resource update: one file, unpacked into the device's folder.</summary>
+    static byte[] Zip()
+    {
+        var ms = new MemoryStream();
+        using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+        using (var w = new StreamWriter(zip.CreateEntry("update.txt").Open()))
+            w.Write("resources " + ResourceVersion);
+        return ms.ToArray();
+    }
+}
