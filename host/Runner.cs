@@ -21,6 +21,7 @@ public static class Runner
         Debug.Echo = RealTime;
         if (dataDir != null) Application.persistentDataPath = dataDir;
         PlayerPrefs.Reload();
+        Servers.Start();
         Engine.SceneBuilder = Scenes.Build;
         Resources.PrefabBuilder = Scenes.Prefab;
         Engine.LoadNow(Scenes.First);

@@ -10,7 +10,7 @@ public class TweenUtil
 	{
 	}
 
-	public static TweenPosition AddTweenPosition(GameObject gameObj, Vector3 _from, Vector3 _to, float time, EventDelegate.Callback callback){
+	public static TweenPosition AddTweenPosition(GameObject gameObj, Vector3 _from, Vector3 _to, float time, EventDelegate.Callback callback = null){
 		TweenPosition tp = gameObj.GetComponent<TweenPosition>();
 
 		if(tp != null){

@@ -3,16 +3,14 @@ using UnityEngine;
 
 public static class Servers
 {
-    static int versionPort;
+    static bool started;
 
-    /// <summary>Starts them once; points the fixed host name downloads.example at the version server.</summary>
+    /// <summary>Starts them once, and points the fixed host name downloads.example at the version server.</summary>
     public static void Start()
     {
-        if (versionPort == 0)
-        {
-            GameServer.Start(ResourcesMgr.Instance.ServerPort);
-            versionPort = VersionServer.Start();
-        }
-        WWW.UrlMap["downloads.example"] = "127.0.0.1:" + versionPort;
+        if (started) return;
+        started = true;
+        GameServer.Start(ResourcesMgr.Instance.ServerPort);
+        WWW.UrlMap["downloads.example"] = "127.0.0.1:" + VersionServer.Start();
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the game's version/download server (downloads.example): HTTP on 127.0.0.1, the version JSON and a resource zip.
+using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -9,8 +10,8 @@ using System.Threading;
 
 public static class VersionServer
 {
-    /// <summary>The versions announced; null announces the game's own (data/version), so no update.</summary>
-    public static string ProgramVersion, ResourceVersion;
+    /// <summary>The versions announced (by hand: the environment variables); null announces the game's own (data/version).</summary>
+    public static string ProgramVersion = Environment.GetEnvironmentVariable("PROGRAM_VERSION"), ResourceVersion = Environment.GetEnvironmentVariable("RESOURCE_VERSION");
 
     public static int Start()
     {
@@ -21,7 +22,7 @@ public static class VersionServer
         var http = new HttpListener();
         http.Prefixes.Add("http://127.0.0.1:" + port + "/");
         http.Start();
-        new Thread(() => { while (true) Answer(http.GetContext()); }) { IsBackground = true }.Start();
+        new Thread(() => { while (true) { var c = http.GetContext(); try { Answer(c); } catch (Exception) { } } }) { IsBackground = true }.Start();
         return port;
     }
 

@@ -181,18 +181,18 @@ namespace UnityEngine
                 if (!b.started && Live(b)) { b.started = true; Messages.Call(b, "Start"); }
             foreach (var b in behaviours)
                 if (b.started && Live(b)) Messages.Call(b, "Update");
-            foreach (var b in behaviours)
-            {
-                if (!Live(b)) continue;
+            // As in Unity, invokes also fire on inactive objects and disabled scripts (BossMovePath.Move activates itself).
+            foreach (var b in AllObjects(true).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.invokes.Count > 0).ToList())
                 foreach (var t in b.invokes.ToList())
                 {
-                    if (!b.invokes.Contains(t) || Time.time < t.due || !Live(b)) continue;
+                    if (!b.invokes.Contains(t) || Time.time < t.due || b.destroyed || b.pendingDestroy) continue;
                     if (t.rate > 0) t.due += t.rate; else b.invokes.Remove(t);
                     Messages.Call(b, t.method);
                 }
-                foreach (var r in b.routines.ToList())
-                    if (!r.done && Ready(r)) Advance(r);
-            }
+            foreach (var b in behaviours)
+                if (Live(b))
+                    foreach (var r in b.routines.ToList())
+                        if (!r.done && Ready(r)) Advance(r);
             foreach (var b in behaviours)
                 if (b.started && Live(b)) Messages.Call(b, "LateUpdate");
             Input.EndFrame();

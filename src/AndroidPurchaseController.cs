@@ -1,0 +1,28 @@
+using UnityEngine;
+
+// 人民币支付: 计费代码交给手机, 结果回到同一物体 (AndroidMMReceiver) 上
+public class AndroidPurchaseController : MonoBehaviour {
+	public static AndroidPurchaseController Instance;
+
+	void Awake() {
+		if (Instance == null) {
+			Instance = this;
+			DontDestroyOnLoad(gameObject);
+		}
+	}
+
+	public void PurchaseUseCash(Goods goods, Load load) {
+		if (load != null) {
+			load.Open();
+		}
+		new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity").Call("pay", goods.PayCode);
+	}
+
+	void BuySucc(string payCode) {
+		Messenger.Broadcast("PurchaseSuccess");
+	}
+
+	void BuyFail(string payCode) {
+		Messenger.Broadcast("PurchaseFailed");
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+// 金币数
+public class GoldInfosScript : MonoBehaviour {
+	public UILabel label;
+
+	void Start() {
+		Refresh();
+	}
+
+	public void Refresh() {
+		label.text = Player.Instance.Gold.ToString();
+	}
+}
