@@ -23,8 +23,8 @@ public static class Program
             if (lines.TryTake(out string line))
             {
                 if (line.Trim() == "quit") break;
-                Console.Write(Runner.Exec(line));
                 Console.WriteLine("> " + line.Trim());
+                Console.Write(Runner.Exec(line));
             }
             else if (lines.IsCompleted) break;
             else Runner.Frame();

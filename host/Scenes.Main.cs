@@ -103,7 +103,7 @@ public static partial class Scenes
         {
             var c = Obj(Map + "Chapter" + i, "tk2dSpriteAnimator", "BoxCollider");
             c.tag = "Chapters";
-            c.transform.localPosition = new Vector3(0, i * 1000 - 400, 0);
+            c.transform.localPosition = new Vector3(0, i * 1000 - 460, 0);
             Obj(Map + "Chapter" + i + "/Stone", "UISprite");
             return c;
         }).ToArray();

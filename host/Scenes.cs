@@ -17,6 +17,7 @@ public static partial class Scenes
         ["login"] = Login,
         ["loading"] = Loading,
         ["mainScene"] = MainScene,
+        ["CannonListSence"] = CannonList,
     };
 
     public static bool Build(string name)

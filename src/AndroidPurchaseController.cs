@@ -3,6 +3,8 @@ using UnityEngine;
 // 人民币支付: 计费代码交给手机, 结果回到同一物体 (AndroidMMReceiver) 上
 public class AndroidPurchaseController : MonoBehaviour {
 	public static AndroidPurchaseController Instance;
+	//支付结果回来时关闭
+	private Load load;
 
 	void Awake() {
 		if (Instance == null) {
@@ -12,6 +14,7 @@ public class AndroidPurchaseController : MonoBehaviour {
 	}
 
 	public void PurchaseUseCash(Goods goods, Load load) {
+		this.load = load;
 		if (load != null) {
 			load.Open();
 		}
@@ -19,10 +22,18 @@ public class AndroidPurchaseController : MonoBehaviour {
 	}
 
 	void BuySucc(string payCode) {
+		CloseLoad();
 		Messenger.Broadcast("PurchaseSuccess");
 	}
 
 	void BuyFail(string payCode) {
+		CloseLoad();
 		Messenger.Broadcast("PurchaseFailed");
+	}
+
+	void CloseLoad() {
+		if (load != null) {
+			load.Close();
+		}
 	}
 }

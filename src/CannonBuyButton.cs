@@ -45,7 +45,7 @@ public class CannonBuyButton : MonoBehaviour {
 			}
 			this.gameObject.SetActive (true);
 			int level = playerCannon.Level;
-			if ((level + 1) < maxLevel) {
+			if ((level + 1) <= maxLevel) {
 				CannonLevel cannonLevel = cannon.GetCannonLevels () [level + 1];
 				if (cannonLevel.Gold > 0) {
 					goldSprite.gameObject.SetActive (true);

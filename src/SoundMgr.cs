@@ -119,6 +119,7 @@ public class SoundMgr : Singleton<SoundMgr>
     public void SetMusicOn(bool _on)
     {
         music = _on;
+		PlayerPrefs.SetInt("musicFlag", _on ? 1 : 0);
 		
 		musicVol = music ? 1.0f : 0;
         foreach (KeyValuePair<string, AudioSource> entry in myMusicDic)
@@ -131,6 +132,7 @@ public class SoundMgr : Singleton<SoundMgr>
     public void SetAudioOn(bool _on)
     {
         audio = _on;
+		PlayerPrefs.SetInt("voiceFlag", _on ? 1 : 0);
 		
 		audioVol = audio ? 1.0f : 0;
         if (!audio)

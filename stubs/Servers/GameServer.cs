@@ -83,14 +83,12 @@ public static class GameServer
             case "BUYGOODS":
                 var goods = ResourcesMgr.Instance.GetGoods(Read<RequestIdCmd>(body).id);
                 Pay(player, goods.PaymentType, goods.Price);
+                // The answer names the goods' item (a gift pack's id: ItemGiftInfoMgr opens it); a pack grants its contents.
                 var bought = new ResponseBuyGoodsCmd { player = player };
+                bought.items.Add(new PlayerItemMsg { item_id = goods.ItemId, amount = goods.Amount });
                 var items = goods.ItemType == ItemType.ItemGift || goods.ItemType == ItemType.SpecialItemGift
                     ? ResourcesMgr.Instance.GetItemGiftByItemId(goods.ItemId).ItemIdDic : new Dictionary<int, int> { [goods.ItemId] = goods.Amount };
-                foreach (var i in items)
-                {
-                    Grant(player, i.Key, i.Value);
-                    bought.items.Add(new PlayerItemMsg { item_id = i.Key, amount = i.Value });
-                }
+                foreach (var i in items) Grant(player, i.Key, i.Value);
                 return bought;
             case "UPGRADECANNON":
                 var cannon = player.playerCannonMsgs.First(c => c.cannon_id == Read<RequestIdCmd>(body).id);

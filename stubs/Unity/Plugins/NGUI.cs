@@ -89,6 +89,8 @@ public class EventDelegate
 
     /// <summary>Calls the target's parameterless method of that name.</summary>
     public void Execute() { if (target) Messages.Call(target, method); }
+    internal EventDelegate Copy(Dictionary<Object, Object> map) =>
+        new EventDelegate(!ReferenceEquals(target, null) && map.TryGetValue(target, out var n) ? (MonoBehaviour)n : target, method);
     public static void Execute(List<EventDelegate> list) { if (list != null) foreach (var d in list.ToList()) d.Execute(); }
 }
 
@@ -141,6 +143,20 @@ public class UIScrollView : MonoBehaviour
     /// <summary>Scroll position, 0..1 on each axis (0 = first child, 1 = last).</summary>
     internal Vector2 dragAmount;
     public void SetDragAmount(float x, float y, bool updateScrollbars) => dragAmount = new Vector2(Mathf.Clamp01(x), Mathf.Clamp01(y));
+
+    /// <summary>A finger drag scrolls the content (its grid's cells follow the finger); on release onDragFinished
+    /// is called, or else the centring children recentre.</summary>
+    void OnDrag(DragGesture g)
+    {
+        var grid = GetComponentInChildren<UIGrid>();
+        int n = grid == null ? 0 : UIGrid.Children(grid.transform).Count - 1;
+        if (g.Phase == ContinuousGesturePhase.Ended)
+        {
+            if (onDragFinished != null) onDragFinished();
+            else foreach (var c in GetComponentsInChildren<UICenterOnChild>()) c.Recenter();
+        }
+        else if (n > 0) SetDragAmount(dragAmount.x - g.DeltaMove.x / (grid.cellWidth * n), dragAmount.y + g.DeltaMove.y / (grid.cellHeight * n), false);
+    }
 }
 
 public class UIDragScrollView : MonoBehaviour { }

@@ -373,6 +373,7 @@ namespace UnityEngine
                 foreach (var x in l) copy.Add(Remap(x, map));
                 return copy;
             }
+            if (v is List<EventDelegate> ds) return ds.Select(d => d.Copy(map)).ToList(); // a clone's buttons call the clone
             return v;
         }
     }
