@@ -102,10 +102,11 @@ public static class Runner
         var go = Named(name);
         if (go == null) return "no active object " + name;
         Vector2 p = ScreenOf(go);
+        // NGUI's click comes before the gestures' finger-up: the game's buttons tell the cannon not to shoot.
         FingerGestures.SimulateDown(p, go);
+        go.SendMessage("OnClick");
         FingerGestures.SimulateUp(p, go);
         FingerGestures.SimulateTap(p, go);
-        go.SendMessage("OnClick");
         return "";
     }
 
@@ -148,6 +149,9 @@ public static class Runner
                     if (v != null) parts.Add(tn + "=" + (v is float f ? f.ToString("0.##", CultureInfo.InvariantCulture) : "\"" + v + "\""));
                 }
             }
+            // Where things fly and lie in the level: pooled objects and the world's sprites.
+            if (parts.Count > 0 && (g.transform.parent == null ? g.GetComponent<UISprite>() != null : g.transform.parent.GetComponent<SpawnPool>() != null))
+                parts.Add(string.Format(CultureInfo.InvariantCulture, "at ({0:0},{1:0})", g.transform.position.x, g.transform.position.y));
             if (parts.Count > 0) sb.AppendLine(PathOf(g.transform) + "  " + string.Join("  ", parts));
         }
         return sb.ToString();

@@ -59,8 +59,8 @@ public static partial class Scenes
         Obj(Shop + "RoleShop/RoleObjCollection", "RoleObjCollection");
         Obj(Shop + "RoleShop/RoleObjMgr", "UIScrollView");
         Obj(Shop + "RoleShop/RoleObjMgr/Grid", "UICenterOnChild", "UIGrid").GetComponent<UIGrid>().cellWidth = 640;
-        Obj(Shop + "RoleShop/Keys/LeftButton", "BoxCollider");
-        Obj(Shop + "RoleShop/Keys/RightButton", "BoxCollider");
+        Obj(Shop + "RoleShop/Keys/LeftButton", "UIButton", "BoxCollider");
+        Obj(Shop + "RoleShop/Keys/RightButton", "UIButton", "BoxCollider");
         Button(Shop + "RoleShop/Close", role, "RoleShop", "Close");
         Button(Panel + "BRAnchor/RoleShopButton", role, "RoleShop", "Open");
 
@@ -71,6 +71,12 @@ public static partial class Scenes
         Set(bag, "BagMgr", "propPre", prop);
         Set(bag, "BagMgr", "grid", Obj(Center + "BagMgr/grid"));
         var info = Obj(Center + "BagMgr/Body/PropInfo", "PropInfo");
+        // The slots are filled before the bag first wakes.
+        Set(prop, "Prop", "propSprite", Obj(Center + "BagMgr/grid/propPre/propSprite", "UISprite"));
+        Set(prop, "Prop", "propNumber", Obj(Center + "BagMgr/grid/propPre/propNumber", "UILabel"));
+        Set(prop, "Prop", "bgObj", Obj(Center + "BagMgr/grid/propPre/bgObj"));
+        Set(prop, "Prop", "boxCollider", prop);
+        Set(prop, "Prop", "propInfo", info);
         Button(Center + "BagMgr/Body/PropInfo/SureButton", info, "PropInfo", "Sure");
         Button(Center + "BagMgr/Body/CloseButton", bag, "BagMgr", "CloseBag");
         Button(Panel + "BRAnchor/BagButton", bag, "BagMgr", "OpenBag");
@@ -135,6 +141,7 @@ public static partial class Scenes
         var sprites = Obj(m + "/draggablePanel/cannonInfoMgr", "CannonInfoMgr", "UIGrid", "UICenterOnChild");
         Set(sprites, "CannonInfoMgr", "grid", sprites);
         Set(sprites, "CannonInfoMgr", "uicenter", sprites);
+        Set(sprites, "CannonInfoMgr", "dragPannel", Obj(m + "/draggablePanel"));
         Obj(m + "/draggablePanel/cannonInfoMgr/tmpCannonSprite", "CannonSprite").SetActive(false);
     }
 

@@ -32,7 +32,13 @@ public static partial class Scenes
     }
 
     /// <summary>Prefabs named in Resources.Load("Prefabs/X"); null leaves it to a new object carrying X.</summary>
-    public static GameObject Prefab(string name) => null;
+    public static GameObject Prefab(string name) => prefabs.TryGetValue(name, out var make) ? make() : null;
+
+    static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>
+    {
+        ["LevelCommonObj"] = LevelCommonObj,
+        ["GoldShop"] = LevelGoldShop,
+    };
 
     static void Loading()
     {

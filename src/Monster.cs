@@ -102,6 +102,8 @@ public class Monster : MonoBehaviour {
 				MonsterListMgr.Instance.CheckChains(this);
 			}
 		}
+		// 被吸回的鸟碰到后面的鸟
+		if (myState == MonsterState.BACKING && MonsterListMgr.Instance.IfBackCollision(this)) myState = MonsterState.MOVING;
 		if (!flying) return;
 		transform.position += velocity * Time.deltaTime;
 		WallMgr.Instance.CheckWallCollsion(this, ref velocity);

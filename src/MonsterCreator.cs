@@ -602,7 +602,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 		return nCount;
 	}
 	
-	public Monster NewMonster(int kind, int buffid)
+	public Monster NewMonster(int kind, int buffid = 0)
 	{
         Monster monster = PoolManager.Pools["MonsterPool"]
             .Spawn(monsterPrefab.transform).GetComponent<Monster>();

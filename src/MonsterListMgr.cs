@@ -389,7 +389,7 @@ private void ClearAndCheck(float _scoreMult = 1f, bool isElc = false) {
                 ExplosionMgr.Instance.MakeBombExp(monster.transform.position);
                 BossMgr.Instance.CheckBombed(monster.transform.position);
                 foreach (Monster item in myList) {
-                    if (GetDistSqr(monster.transform.position, item.transform.position) < 10000f && item.GetKind() != 0) {
+                    if (GetDistSqr(monster.transform.position, item.transform.position) < 10000f && item.GetKind() != 0 && !clearList.Contains(item)) {
                         clearList.Add(item);
                     }
                 }
@@ -639,7 +639,7 @@ private void LinkEffect(int _index, int _effectKind = 0, int _numEffect = 5) {
         elcListL.Clear();
         elcListR.Clear();
         effectKind = _effectKind;
-        _changeIndexE = Mathf.Clamp(_index, 1, myList.Count);
+        _changeIndexE = Mathf.Clamp(_index, 0, myList.Count - 1);
         elcListL.Add(myList[_changeIndexE]);
         if (myList.Count > 1) {
             int i;
@@ -863,7 +863,7 @@ public void CheckFireCollision(Vector3 pos) {
                     }
                     clearList[i].BreakShield();
                     clearList.RemoveAt(i);
-                    i = 0;
+                    i--;
                 }
             }
             ClearAndCheck();

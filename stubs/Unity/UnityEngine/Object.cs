@@ -78,6 +78,9 @@ namespace UnityEngine
             if (inScene) Engine.AddRoot(this);
         }
 
+        /// <summary>A new object kept out of the scene: a prefab the host builds for Resources.Load.</summary>
+        public static GameObject Prefab(string name) => new GameObject(name, false);
+
         public GameObject gameObject => this;
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy => activeSelfFlag && !destroyed && (transform.parent == null ? inScene : transform.parent.gameObject.activeInHierarchy);
