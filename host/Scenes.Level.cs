@@ -118,6 +118,7 @@ public static partial class Scenes
             var b = Obj(s, "InGameSkill");
             b.transform.localPosition = new Vector3(-120 + 90 * i, -500, 0);
             Obj(s + "/skillCd", "SkillCd");
+            Obj(s + "/skillCd/sprite", "UISprite").GetComponent<UISprite>().spriteName = "cd";
             Button(s + "/buttonObj", b, "InGameSkill", "UseSkill");
             return b;
         }).ToArray());

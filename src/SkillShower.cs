@@ -43,8 +43,7 @@ public class SkillShower : MonoBehaviour {
 
 	/// <summary>
 	/// prog runs from 0 to 3, one star per unit. For example, 1.4 fills star 0 fully, star 1 to 0.4
-	/// and star 2 not at all. At 3 or above no fill branch runs, so the fills keep their previous
-	/// values.
+	/// and star 2 not at all.
 	/// </summary>
 	public void SetShow(float prog)
     {
@@ -60,7 +59,7 @@ public class SkillShower : MonoBehaviour {
             stars[1].fillAmount = prog - 1;
             stars[2].fillAmount = 0;
         }
-        else if (prog < 3)
+        else
         {
             stars[0].fillAmount = 1;
             stars[1].fillAmount = 1;
