@@ -16,6 +16,7 @@ public static partial class Scenes
         Obj("Main Camera", "Camera");
         InGameUi();
         LevelConfig(level);
+        End(level);
         var bg = Obj("Background", "BackgroundHeightAdaption", "BackgroundMoveControl");
         Set(bg, "BackgroundHeightAdaption", "camera", Obj("Main Camera"));
         var monster = Resources.Load("Prefabs/Monster");
@@ -33,6 +34,8 @@ public static partial class Scenes
         Set(shoot, "ShootPoint", "monsterPrefab", monster);
         Set(shoot, "ShootPoint", "bulletPerfab", Resources.Load("Prefabs/FireBullet"));
         if (level == -2) Obj("TutorialMgr", "TutorialMgr");
+        Tutorial(level);
+        Boss(level);
     }
 
     /// <summary>The level's missions, star scores, boss and second path as its stage describes them.</summary>

@@ -26,9 +26,9 @@ public class AndroidPurchaseController : MonoBehaviour {
 		Messenger.Broadcast("PurchaseSuccess");
 	}
 
+	// 未付款: 复活面板的倒计时由 AndroidMMReceiver 的 TimeContinue 继续
 	void BuyFail(string payCode) {
 		CloseLoad();
-		Messenger.Broadcast("PurchaseFailed");
 	}
 
 	void CloseLoad() {

@@ -34,7 +34,9 @@ public class ExplosionMgr : MonoBehaviour {
 		Messenger.Broadcast("GoldCollected");
 	}
 
+	// flag: 复活加时立即生效, 倒计时随即继续
 	public void MakeTimeAddPar(Vector3 pos, float seconds, bool flag = false) {
-		PoolManager.Pools["BombExp"].Spawn(timeAddPre.transform, pos, Quaternion.identity).GetComponent<TimeAddBonus>().SetUp(seconds);
+		if (flag) GameStateController.Instance.AddTime(seconds);
+		else PoolManager.Pools["BombExp"].Spawn(timeAddPre.transform, pos, Quaternion.identity).GetComponent<TimeAddBonus>().SetUp(seconds);
 	}
 }

@@ -57,11 +57,10 @@ public class GameStateController : MonoBehaviour {
 
 	void Update() {
 		if (!NeedTiming || !timing || state != GameState.RUN) return;
-		leftTime -= Time.deltaTime * timeDeltaBase;
+		leftTime = Mathf.Max(0, leftTime - Time.deltaTime * timeDeltaBase);
 		InGameUI.Instance.UpdateTimeProg(leftTime / maxTime);
 		InGameUI.Instance.RefreshTimeText(((int)leftTime).ToString());
 		if (leftTime <= 0) {
-			leftTime = 0;
 			timing = false;
 			Messenger.Broadcast("TimeOver");
 		}

@@ -488,7 +488,7 @@ public class InGameUI : Singleton<InGameUI>
 
         ShootPoint.Instance.OnButtonPressed();
         inGameSkill.ButtonAnim();
-        if(Player.Instance.GetGameSkillNum(_skill) == 0)
+        if(Player.Instance.GetGameSkillNum(_skill) == 0 && !LevelMgr.Instance.IsTutorialLevel())
         {
             if(Player.Instance.Gold < _goods.Price)
             {
@@ -795,7 +795,7 @@ public class InGameUI : Singleton<InGameUI>
     public void EndGameSync(bool isWin)
     {
         this.isWin = isWin;
-        int gold = 0;
+        int gold = CalcGold();
         if (LevelConfig.IsBossLevel())
         {
             gold = 20;

@@ -302,11 +302,11 @@ public class LevelConfig : MonoBehaviour
     {
         //every gold collected add 2.
         nowGold += 2;
-        NowGold = nowGold;
-        if (NowGold >= leftGold)
+        if (nowGold >= leftGold)
         {
             nowGold = leftGold;
         }
+        NowGold = nowGold;
         RefreshMissionText();
     }
 

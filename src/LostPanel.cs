@@ -75,7 +75,7 @@ public class LostPanel : MonoBehaviour
 	/// <summary>
 	/// Loads the four clips that Init and HighestScore play later.
 	/// </summary>
-	void Start()
+	void Awake()
 	{
         SoundMgr.Instance.LoadSound("num");
         SoundMgr.Instance.LoadSound("bestScore");

@@ -35,7 +35,7 @@ public class LostShower : MonoBehaviour {
             {
                 // A text like "3/5" is read as current/target, so 3 < 5 gives failed and "5/5"
                 // gives success. Without a '/', the index or parse throws and the catch treats the
-                // whole text as a score target.
+                // whole text as a score target; a text that is neither (the boss's "击杀") is failed.
                 var texts = textList[1].Split(new char[] { '/' });
                 if (int.Parse(texts[0]) < int.Parse(texts[1]))
                 {
@@ -48,14 +48,21 @@ public class LostShower : MonoBehaviour {
             }
             catch
             {
-                int target = int.Parse(textList[1]);
-                if (ScoreMgr.Instance.GetScore() < target)
+                try
+                {
+                    int target = int.Parse(textList[1]);
+                    if (ScoreMgr.Instance.GetScore() < target)
+                    {
+                        xSprs[1].spriteName = "failed";
+                    }
+                    else
+                    {
+                        xSprs[1].spriteName = "success";
+                    }
+                }
+                catch
                 {
                     xSprs[1].spriteName = "failed";
-                }
-                else
-                {
-                    xSprs[1].spriteName = "success";
                 }
             }
         }

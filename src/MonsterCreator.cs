@@ -422,7 +422,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 
 	public Monster Next()
 	{
-		if (nCursor < monsterInfoList.Count || (LevelConfig.DoublePath && (nCursor < monsterInfoList.Count / 2)))
+		if (nCursor < (LevelConfig.DoublePath ? monsterInfoList.Count / 2 : monsterInfoList.Count))
 		{
 			TmpMonsterInfo monsterInfo = monsterInfoList[nCursor];
 			if (monsterInfoList[nCursor].Kind == 0)

@@ -1322,7 +1322,7 @@ private bool CanAddMonster(int pathId = 0) {
             Monster tarMonster = null;
             if (myList.Count > 0) {
                 if (pathId == 1) {
-                    if (endOfList0 < myList.Count - 1) {
+                    if (endOfList0 < myList.Count) {
                         tarMonster = myList[myList.Count - 1];
                     }
                 } else {
@@ -1390,7 +1390,7 @@ private bool CanAddMonster(int pathId = 0) {
                     }
                     for (int j = endOfList0; j < myList.Count; j++) {
                         if (myList[j].IsMoving()) {
-                            if (myList[j].GetStep() > result.GetStep()) {
+                            if (result == null || myList[j].GetStep() > result.GetStep()) {
                                 result = myList[j];
                             }
                             break;

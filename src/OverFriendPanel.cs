@@ -22,7 +22,7 @@ public class OverFriendPanel : MonoBehaviour
     private float speed = 0.5f;
 
 
-	void Start ()
+	void Awake ()
     {
         step = -1;
 	}

@@ -111,6 +111,7 @@ public class PathChanger : MonoBehaviour
             lastWave = MonsterCreator.Instance.GetWaveIndex();
             ReadSpecialList();
             tmpMyList.Clear();
+            tmpMyList.AddRange(MonsterListMgr.Instance.GetMyList());
 
             ShootPoint.Instance.RefreshMonster();
             SkillBonusMgr.Instance.ClearAllBonus();

@@ -19,6 +19,18 @@ public class ScoreMgr : MonoBehaviour {
 		InGameUI.Instance.UpdateScore(score);
 		VictoryController.Instance.OnScoreChanged(score);
 		Messenger.Broadcast("ScoreAdded");
+		if (LevelMgr.Instance.IsEndlessLevel()) ShowNextFriend();
+	}
+
+	// 无尽模式: 好友框显示下一个要超过的好友, 全都超过了就收起
+	private void ShowNextFriend() {
+		PlayerProto.PlayerFriendScoreMsg next = null;
+		foreach (PlayerProto.PlayerFriendScoreMsg f in (List<PlayerProto.PlayerFriendScoreMsg>)RankInfoMgr.playerFriendsInfo.PlayerFriendList) {
+			if (f.player_id != Player.Instance.Id && f.score > score && (next == null || f.score < next.score)) next = f;
+		}
+		InGameUI.Instance.SetBest(next == null);
+		if (next == null) InGameUI.Instance.ShowFriend(false);
+		else InGameUI.Instance.ShowFriend(next.score, next.name, next.player_id);
 	}
 
 	// 一次消除: 非电击的消除算一次连消; 按个数与连消计分, 给炮台充能, 可能掉落技能水晶

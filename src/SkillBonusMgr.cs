@@ -18,7 +18,7 @@ public class SkillBonusMgr : MonoBehaviour {
 		case Skill.COLORERASE: ShootPoint.Instance.OnColorErase(); break;
 		case Skill.COLORCHANGE: ShootPoint.Instance.OnChange(); break;
 		case Skill.REPLACEBALL: ShootPoint.Instance.OnAny(); break;
-		case Skill.ERASE2: MonsterListMgr.Instance.ClearFront(10 * n); break;
+		case Skill.ERASE2: ShootPoint.Instance.OnElc(); break;
 		case Skill.FROZEN: MonsterListMgr.Instance.OnSlow(0f, 1f, 5f * n); break;
 		case Skill.AJUST: MonsterListMgr.Instance.OnAjustBird(); break;
 		case Skill.RANDOMSKILL: ShootPoint.Instance.RandomSkill(); break;

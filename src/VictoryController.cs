@@ -72,7 +72,7 @@ public class VictoryController : SingletonDestroyable<VictoryController>
         if (MonsterCreator.Instance.Stage.HasCondition(CONDITIONKIND.CLEARBIRD) && kind == tarKind)
         {
             this.numCleared++;
-            if (numCleared >= tarNumClear)
+            if (numCleared == tarNumClear)
             {
                 MonsterListMgr.Instance.OnGameWin();
             }

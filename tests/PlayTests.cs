@@ -19,7 +19,7 @@ public class PlayTests
 
     /// <summary>A new player logs in, has won the levels before (and the chapter's boss), picks the level on the map
     /// and starts it; the mission reminder has gone.</summary>
-    static void Play(int level)
+    internal static void Play(int level)
     {
         string device = "play-" + Guid.NewGuid().ToString("N");
         Environment.SetEnvironmentVariable("DEVICE_ID", device);
@@ -30,6 +30,7 @@ public class PlayTests
         P.ClearSkills(); P.ClearPlayerItems();
         ((IDictionary)typeof(Player).GetField("stageDic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(P)).Clear();
         LevelChooseController.LevelToOpen = 0;
+        typeof(AndroidMMReceiver).GetField("isStarted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false); // a fresh app
         Runner.Start(Path.Combine(Path.GetTempPath(), device));
         See(() => Shown("QQButton"));
         Runner.Exec("tap QQButton");
@@ -50,7 +51,7 @@ public class PlayTests
         Runner.Wait(2.5f);
     }
 
-    static void Win(int level) => P.GetPlayerDao().EndGame(P, new Dictionary<string, object>
+    internal static void Win(int level) => P.GetPlayerDao().EndGame(P, new Dictionary<string, object>
     {
         ["chapterId"] = level > 10000 ? 10000 : (level - 1) / 8 + 1, ["stageId"] = level, ["star"] = 3, ["score"] = 1, ["gold"] = 0, ["stageGold"] = 0,
     });
@@ -62,18 +63,18 @@ public class PlayTests
     }
 
     /// <summary>A finger down and up at that point of the world.</summary>
-    static void Shoot(Vector3 world)
+    internal static void Shoot(Vector3 world)
     {
         Runner.Exec("down " + At(world));
         Runner.Exec("up " + At(world));
     }
 
     /// <summary>The lowest bird near the middle: nothing stands between it and the cannon.</summary>
-    static int Target() => Birds.IndexOf(Birds.Where(b => Math.Abs(b.transform.position.x) < 250)
+    internal static int Target() => Birds.IndexOf(Birds.Where(b => Math.Abs(b.transform.position.x) < 250)
         .OrderBy(b => Math.Round(b.transform.position.y)).ThenBy(b => Math.Abs(b.transform.position.x)).First());
 
     /// <summary>Gives the birds from index i on these kinds, without bubbles or ice.</summary>
-    static void Kinds(int i, params int[] kinds)
+    internal static void Kinds(int i, params int[] kinds)
     {
         for (int k = 0; k < kinds.Length; k++)
         {
@@ -118,7 +119,7 @@ public class PlayTests
     }
 
     /// <summary>The chain held still (as the tutorials hold it) with the ball loaded, so a shot hits where it is aimed.</summary>
-    static int Hold(int kind)
+    internal static int Hold(int kind)
     {
         Chain.OnFrozenByTutorial();
         Runner.Frame();
@@ -264,9 +265,11 @@ public class PlayTests
         ShootPoint.Instance.AddSkillProg(200);
         Assert.Equal(1, Fill("Star1"));
         Runner.Exec("tap SkillShower");
-        Runner.Wait(1);
-        Assert.Equal(count - 10, Birds.Count);
+        Assert.Equal(14, ShootPoint.Instance.GetNowKind());
         Assert.True(Fill("Star1") < 1);
+        Shoot(Birds[Target()].transform.position);
+        Runner.Wait(1);
+        Assert.True(Birds.Count < count - 5);
     }
 
     [Fact]
