@@ -223,7 +223,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 			}
 
 			Debug.Log("_loopCount: " + loopCount);
-			for (int i = 0; i < loopCount; i++)
+			for (int i = 0; i < loopCount && (buffRule.BuffId != 6 || remainBuffCount > 0); i++)
 			{
 				int appearCount = buffRule.Count;
 				int start = i * buffRule.Scope;

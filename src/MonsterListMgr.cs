@@ -269,6 +269,7 @@ public List<Monster> GetMyList() {
         foreach (Monster item in _list) {
             myList.Add(item);
         }
+        endMonster = myList.Count > 0 ? myList[myList.Count - 1] : null;
     }
 
 /// <summary>
