@@ -20,19 +20,7 @@ public class BossTests
     /// <summary>A new player logs in, has won the given levels, has just played the level "last" and enters the map.</summary>
     static void Enter(int last, params int[] won)
     {
-        string device = "boss-" + Guid.NewGuid().ToString("N");
-        Environment.SetEnvironmentVariable("DEVICE_ID", device);
-        NetworkCommunicationMgr.INSTANCE.Clear();
-        P.Init = false; P.PlatformId = null; P.synData = P.useDevice = false; P.Live = 0; P.LastLevel = 0; P.isMaxStage = false;
-        P.PlayerCannonList.Clear();
-        P.GetBossMoveIdList().Clear();
-        P.ClearSkills(); P.ClearPlayerItems();
-        ((IDictionary)typeof(Player).GetField("stageDic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(P)).Clear();
-        LevelChooseController.LevelToOpen = 0;
-        Runner.Start(Path.Combine(Path.GetTempPath(), device));
-        See(() => Shown("QQButton"));
-        Runner.Exec("tap QQButton");
-        See(() => Shown("EnterButton"));
+        ShopTests.LogIn("boss", () => { P.GetBossMoveIdList().Clear(); P.ClearSkills(); P.ClearPlayerItems(); });
         foreach (int l in won) PlayTests.Win(l);
         P.PlayStageCount = 0;
         P.LastLevel = last;

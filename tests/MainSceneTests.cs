@@ -19,18 +19,7 @@ public class MainSceneTests
     /// <summary>A new phone logs in by QQ as a new player, plays the given progress on the server, then enters the map.</summary>
     static void Enter(Action progress = null)
     {
-        string device = "main-" + Guid.NewGuid().ToString("N");
-        Environment.SetEnvironmentVariable("DEVICE_ID", device);
-        NetworkCommunicationMgr.INSTANCE.Clear();
-        P.Init = false; P.PlatformId = null; P.synData = P.useDevice = false; P.Live = 0; P.LastLevel = 0; P.isMaxStage = false;
-        P.PlayerCannonList.Clear();
-        P.GetBossMoveIdList().Clear();
-        ((IDictionary)typeof(Player).GetField("stageDic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(P)).Clear();
-        LevelChooseController.LevelToOpen = 0;
-        Runner.Start(Path.Combine(Path.GetTempPath(), device));
-        See(() => Shown("QQButton"));
-        Runner.Exec("tap QQButton");
-        See(() => Shown("EnterButton"));
+        ShopTests.LogIn("main", () => P.GetBossMoveIdList().Clear());
         progress?.Invoke();
         P.PlayStageCount = 0;
         Runner.Exec("tap EnterButton");

@@ -21,20 +21,7 @@ public class PlayTests
     /// and starts it; the mission reminder has gone.</summary>
     internal static void Play(int level)
     {
-        string device = "play-" + Guid.NewGuid().ToString("N");
-        Environment.SetEnvironmentVariable("DEVICE_ID", device);
-        NetworkCommunicationMgr.INSTANCE.Clear();
-        P.Init = false; P.PlatformId = null; P.synData = P.useDevice = false; P.Live = 0; P.LastLevel = 0;
-        P.PlayerCannonList.Clear();
-        P.GetBossMoveIdList().Clear();
-        P.ClearSkills(); P.ClearPlayerItems();
-        ((IDictionary)typeof(Player).GetField("stageDic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(P)).Clear();
-        LevelChooseController.LevelToOpen = 0;
-        typeof(AndroidMMReceiver).GetField("isStarted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false); // a fresh app
-        Runner.Start(Path.Combine(Path.GetTempPath(), device));
-        See(() => Shown("QQButton"));
-        Runner.Exec("tap QQButton");
-        See(() => Shown("EnterButton"));
+        ShopTests.LogIn("play", () => { P.GetBossMoveIdList().Clear(); P.ClearSkills(); P.ClearPlayerItems(); });
         for (int l = 1; l < level; l++) Win(l);
         if (level > 8) Win(10001);
         P.PlayStageCount = 0;

@@ -22,24 +22,36 @@ public class ShopTests : IDisposable
     internal static void Unlock() => ((IDictionary)typeof(LevelChooseController).GetField("forbidDic", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     public void Dispose() => Unlock();
 
+    /// <summary>A new phone logs in by QQ as a new player: the profile, the connections and the game's statics
+    /// are reset as a fresh app would have them; "reset" and "started" add what a test class needs.</summary>
+    internal static void LogIn(string name, Action reset = null, Action started = null)
+    {
+        string device = name + "-" + Guid.NewGuid().ToString("N");
+        Environment.SetEnvironmentVariable("DEVICE_ID", device);
+        NetworkCommunicationMgr.INSTANCE.Clear();
+        P.Init = false; P.PlatformId = null; P.synData = P.useDevice = false; P.Live = 0; P.LastLevel = 0; P.isMaxStage = false;
+        P.PlayerCannonList.Clear();
+        ((IDictionary)typeof(Player).GetField("stageDic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(P)).Clear();
+        LevelChooseController.LevelToOpen = 0;
+        Unlock();
+        Static(typeof(AndroidMMReceiver), "isStarted", false);
+        reset?.Invoke();
+        Runner.Start(Path.Combine(Path.GetTempPath(), device));
+        started?.Invoke();
+        See(() => Shown("QQButton"));
+        Runner.Exec("tap QQButton");
+        See(() => Shown("EnterButton"));
+    }
+
     /// <summary>A new phone (new profile: 2000 gold, cannon 1) logs in by QQ, plays the given progress on the
     /// server, then enters the main scene.</summary>
     internal static void Enter(Action progress = null)
     {
-        string device = "shop-" + Guid.NewGuid().ToString("N");
-        Environment.SetEnvironmentVariable("DEVICE_ID", device);
-        NetworkCommunicationMgr.INSTANCE.Clear();
-        P.Init = false; P.PlatformId = null; P.Live = 0; P.LastLevel = 0; P.PlayStageCount = 0;
-        P.PlayerCannonList.Clear(); P.ClearPlayerItems(); P.RandomStarItemList.Clear();
-        ((IDictionary)typeof(Player).GetField("stageDic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(P)).Clear();
-        Unlock();
-        Static(typeof(AndroidMMReceiver), "isStarted", false);
-        Static(typeof(StarGiftDialog), "isOpened", false);
-        Runner.Start(Path.Combine(Path.GetTempPath(), device));
-        P.LuckyTime = P.StarTime = DateTime.MinValue;
-        See(() => Shown("QQButton"));
-        Runner.Exec("tap QQButton");
-        See(() => Shown("EnterButton"));
+        LogIn("shop", () =>
+        {
+            P.PlayStageCount = 0; P.ClearPlayerItems(); P.RandomStarItemList.Clear();
+            Static(typeof(StarGiftDialog), "isOpened", false);
+        }, () => P.LuckyTime = P.StarTime = DateTime.MinValue);
         progress?.Invoke();
         Runner.Exec("tap EnterButton");
         See(() => Shown("LevelChooseController"));
