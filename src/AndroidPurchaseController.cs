@@ -1,17 +1,9 @@
 using UnityEngine;
 
 // 人民币支付: 计费代码交给手机, 结果回到同一物体 (AndroidMMReceiver) 上
-public class AndroidPurchaseController : MonoBehaviour {
-	public static AndroidPurchaseController Instance;
+public class AndroidPurchaseController : Singleton<AndroidPurchaseController> {
 	//支付结果回来时关闭
 	private Load load;
-
-	void Awake() {
-		if (Instance == null) {
-			Instance = this;
-			DontDestroyOnLoad(gameObject);
-		}
-	}
 
 	public void PurchaseUseCash(Goods goods, Load load) {
 		this.load = load;

@@ -2,12 +2,15 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // Boss管理: 创建Boss, 炸弹炸伤附近的Boss, Boss死亡时广播"BossDead"
-public class BossMgr : MonoBehaviour {
-	public static BossMgr Instance;
+public class BossMgr : SingletonDestroyable<BossMgr> {
+	public static BossMgr Instance {
+		get { return (BossMgr)mInstance; }
+		set { mInstance = value; }
+	}
 	public static bool HasBoss;
 	private List<Boss> bossList = new List<Boss>();
 
-	void Awake() { Instance = this; HasBoss = false; }
+	void Awake() { HasBoss = false; }
 
 	public void CreateBossAt(Vector3 pos, BOSSTYPE type, FIRETYPE fire, float fireCD, int fireCount, float scale, bool hideHealth, int health) {
 		Boss boss = new GameObject("Boss").AddComponent<Boss>();

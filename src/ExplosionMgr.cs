@@ -1,13 +1,14 @@
 using UnityEngine;
 
 // 特效: 爆炸、电击、变色、冰冻、金币与加时
-public class ExplosionMgr : MonoBehaviour {
-	public static ExplosionMgr Instance;
+public class ExplosionMgr : SingletonDestroyable<ExplosionMgr> {
+	public static ExplosionMgr Instance {
+		get { return (ExplosionMgr)mInstance; }
+		set { mInstance = value; }
+	}
 	public TimeAddBonus timeAddPre;
 	public MakeGold goldPre;
 	public GameObject iceObj;
-
-	void Awake() { Instance = this; }
 
 	// 在该处短暂显示以名字为图的特效
 	private void Effect(string name, Vector3 pos) {

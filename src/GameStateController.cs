@@ -1,8 +1,11 @@
 using UnityEngine;
 
 // 关卡状态与限时关卡的倒计时
-public class GameStateController : MonoBehaviour {
-	public static GameStateController Instance;
+public class GameStateController : SingletonDestroyable<GameStateController> {
+	public static GameStateController Instance {
+		get { return (GameStateController)mInstance; }
+		set { mInstance = value; }
+	}
 	public bool NeedTiming;
 
 	private GameState state = GameState.START;
@@ -11,8 +14,6 @@ public class GameStateController : MonoBehaviour {
 	private float timeDeltaBase = 1f;
 	private bool timing;
 	private bool ticking;
-
-	void Awake() { Instance = this; }
 
 	void Start() {
 		SoundMgr.Instance.LoadSound("warning");

@@ -2,15 +2,16 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // 分数、连消、技能充能、技能水晶掉落与任务计数
-public class ScoreMgr : MonoBehaviour {
-	public static ScoreMgr Instance;
+public class ScoreMgr : SingletonDestroyable<ScoreMgr> {
+	public static ScoreMgr Instance {
+		get { return (ScoreMgr)mInstance; }
+		set { mInstance = value; }
+	}
 
 	private int score;
 	private int combo;
 	private int baseSkillProb;
 	private Dictionary<string, int> taskDic = new Dictionary<string, int>();
-
-	void Awake() { Instance = this; }
 
 	public int GetScore() { return score; }
 

@@ -2,12 +2,13 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // 技能水晶(被飞行的球撞到时施放其技能)与技能施放
-public class SkillBonusMgr : MonoBehaviour {
-	public static SkillBonusMgr Instance;
+public class SkillBonusMgr : SingletonDestroyable<SkillBonusMgr> {
+	public static SkillBonusMgr Instance {
+		get { return (SkillBonusMgr)mInstance; }
+		set { mInstance = value; }
+	}
 
 	private Dictionary<GameObject, Skill> bonusDic = new Dictionary<GameObject, Skill>();
-
-	void Awake() { Instance = this; }
 
 	public void CastSkill(Skill s, Vector3 from, int n) {
 		ExplosionMgr.Instance.MakeCrystalPar(from);
