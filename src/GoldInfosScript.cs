@@ -8,6 +8,10 @@ public class GoldInfosScript : MonoBehaviour {
 		Refresh();
 	}
 
+	void Update() {
+		if (Player.Instance.needRefreshGold) Refresh();
+	}
+
 	public void Refresh() {
 		label.text = Player.Instance.Gold.ToString();
 	}

@@ -18,7 +18,7 @@ public class ItemGiftInfoMgr : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-	
+		if (Player.Instance.needRefreshGold) goldAmountLabel.text = Player.Instance.Gold+"";
 	}
 	
 	public void Refresh() {

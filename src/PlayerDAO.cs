@@ -97,6 +97,7 @@ public class PlayerDAO {
 		request.id = goods.Id;
 		ResponseBuyGoodsCmd response = Request<ResponseBuyGoodsCmd>(SERVER.GameServer, Command.BUYGOODS, request);
 		Refresh(p, response.player);
+		p.needRefreshGold = true;
 		Dictionary<int, int> items = new Dictionary<int, int>();
 		foreach (PlayerItemMsg item in response.items) {
 			items[item.item_id] = item.amount;

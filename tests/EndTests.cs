@@ -80,6 +80,28 @@ public class EndTests
     }
 
     [Fact]
+    public void ThreeStarWin_TheLifeThePanelShowsIsGivenBack()
+    {
+        PlayTests.Play(8);
+        int level = P.Level;
+        Assert.Equal(4, P.Live);
+        ScoreMgr.Instance.AddScore(120000);
+        ClearChain();
+        See(() => Shown("winPanel"));
+        Assert.Equal(3, LevelConfig.Star);
+        Runner.Wait(5);
+        Runner.Exec("tap OverButton");
+        Runner.Exec("tap OkButton");
+        Runner.Wait(3);
+        Runner.Exec("tap MenuButton");
+        See(() => Shown("LevelChooseController"));
+        Runner.Frame();
+        int rewarded = Enumerable.Range(level + 1, P.Level - level).Sum(l => ResourcesMgr.Instance.GetLevel(l).Reward.TryGetValue(3, out int n) ? n : 0);
+        Assert.Equal(5 + rewarded, P.Live); // level-up rewards come on top
+        Assert.Equal("live_red", Runner.Named("LiveInfos/Live5").GetComponent<UISprite>().spriteName);
+    }
+
+    [Fact]
     public void VictoryCondition_ThirtyBlueBirds_WinAtOnce_OneEndGame_ContinueOpensTheNextLevel()
     {
         PlayTests.Play(9);

@@ -265,6 +265,8 @@ public class PlayTests
         Play(8);
         Runner.Exec("tap Skill2/buttonObj");
         Assert.Equal(1850, P.Gold);
+        Runner.Frame();
+        Assert.Equal("1850", Runner.Named("goldText").GetComponent<UILabel>().text);
         Assert.Equal(0, P.GetGameSkillNum(Skill.FROZEN));
         Assert.True(Shown("Skill2/skillCd/sprite"));
         Assert.True(Shown("iceObj"));

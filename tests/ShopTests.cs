@@ -133,6 +133,8 @@ public class ShopTests : IDisposable
         Runner.Exec("tap NewGiftButton");
         Runner.Exec("tap " + Shop + "BuyGiftDialog/InnerFrame/Pack1");
         Assert.Equal(1500 - price, P.Gold);
+        Runner.Frame();
+        Assert.Equal((1500 - price).ToString(), Text(Panel + "TRAnchor/GoldInfos/label"));
         Assert.Equal("小礼包 x1", Text(Center + "BonusDialog/label"));
         Assert.Equal(1, P.GetPlayerItem(21).Amount);
         Runner.Exec("tap NewGiftButton");
@@ -247,6 +249,9 @@ public class ShopTests : IDisposable
         Runner.Exec("tap " + Center + "ItemGiftInfoMgr/grid/itemGiftInfo(Clone)");
         Assert.Equal("冰冻 x1\n火焰爆破 x1", Text(Center + "BonusDialog/label"));
         Assert.Equal(1500, P.Gold);
+        Runner.Frame();
+        Assert.Equal("1500", Text(Panel + "TRAnchor/GoldInfos/label"));
+        Assert.Equal("1500", Text(Center + "ItemGiftInfoMgr/goldAmountLabel"));
         Assert.Equal(1, P.GetPlayerItem(22).Amount);
 
         Runner.Exec("tap " + Center + "ItemGiftInfoMgr/GoldButton");

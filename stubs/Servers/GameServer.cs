@@ -161,6 +161,7 @@ public static class GameServer
         p.max_score = Math.Max(p.max_score, r.score);
         p.score = Math.Max(p.score, r.score);
         p.gold += r.gold + r.stage_gold;
+        if (r.star == 3 && p.live < Player.Instance.MaxLiveAmount) p.live++; // the life the result panel shows
         for (p.exp += res.add_exp; p.exp >= ResourcesMgr.Instance.GetLevelExp(p.level); p.level++)
         {
             p.exp -= ResourcesMgr.Instance.GetLevelExp(p.level);
