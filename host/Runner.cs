@@ -66,10 +66,7 @@ public static class Runner
         switch (w[0])
         {
             case "press": output = Press(w[1], w.Skip(2).ToArray()); break;
-            case "tap":
-                if (w.Length == 3) FingerGestures.SimulateTap(Point(w[1], w[2]), Under(Point(w[1], w[2])));
-                else output = Tap(string.Join(" ", w.Skip(1)));
-                break;
+            case "tap": output = w.Length == 3 ? Tap(Point(w[1], w[2]), Under(Point(w[1], w[2]))) : Tap(string.Join(" ", w.Skip(1))); break;
             case "down": FingerGestures.SimulateDown(Point(w[1], w[2]), Under(Point(w[1], w[2]))); break;
             case "up": FingerGestures.SimulateUp(Point(w[1], w[2]), Under(Point(w[1], w[2]))); break;
             case "drag": FingerGestures.SimulateDrag(Point(w[1], w[2]), Point(w[3], w[4])); break;
@@ -100,11 +97,14 @@ public static class Runner
     static string Tap(string name)
     {
         var go = Named(name);
-        if (go == null) return "no active object " + name;
-        Vector2 p = ScreenOf(go);
+        return go == null ? "no active object " + name : Tap(ScreenOf(go), go);
+    }
+
+    static string Tap(Vector2 p, GameObject go)
+    {
         // NGUI's click comes before the gestures' finger-up: the game's buttons tell the cannon not to shoot.
         FingerGestures.SimulateDown(p, go);
-        go.SendMessage("OnClick");
+        go?.SendMessage("OnClick");
         FingerGestures.SimulateUp(p, go);
         FingerGestures.SimulateTap(p, go);
         return "";

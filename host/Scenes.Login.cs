@@ -32,7 +32,7 @@ public static partial class Scenes
         Obj("TencentIOSReceiver", "TencentIOSReceiver");
     }
 
-    /// <summary>Wires an NGUI button's click to a method of the target's component, as the inspector does.</summary>
-    static void Click(GameObject button, GameObject target, string component, string method) =>
-        button.GetComponent<UIButton>().onClick.Add(new EventDelegate((MonoBehaviour)target.GetComponent(component), method));
+    /// <summary>Wires an NGUI button's click to a method of the target's component with its arguments, as the inspector does.</summary>
+    static void Click(GameObject button, GameObject target, string component, string method, params object[] args) =>
+        button.GetComponent<UIButton>().onClick.Add(new EventDelegate((MonoBehaviour)target.GetComponent(component), method, args));
 }

@@ -29,7 +29,7 @@ public static partial class Scenes
         Button(Shop + "BuyGiftDialog/Button-Back", gift, "BuyGiftDialog", "Close");
         Button(Shop + "BuyGiftDialog/InnerFrame/BuyButton", gift, "BuyGiftDialog", "Buy");
         for (int i = 1; i <= 3; i++) Button(Shop + "BuyGiftDialog/InnerFrame/Pack" + i, gift, "BuyGiftDialog", "Buy" + i);
-        Button(Panel + "TRAnchor/NewGiftButton", gift, "BuyGiftDialog", "Open");
+        Button(Panel + "TRAnchor/NewGiftButton", gift, "BuyGiftDialog", "Open", 1);
         Button(Panel + "TRAnchor/OverflowGiftButton", Obj(Panel.TrimEnd('/')), "LocalButtonMgr", "OpenOverFlowGiftDialog");
         foreach (var d in new[] { "LuckyGiftDialog", "StarGiftDialog" })
         {
@@ -156,7 +156,7 @@ public static partial class Scenes
         mgr.SetActive(false);
     }
 
-    /// <summary>A button (made at that path) wired to a method of the target's component.</summary>
-    static void Button(string path, GameObject target, string component, string method) =>
-        Click(Obj(path, "UIButton", "BoxCollider"), target, component, method);
+    /// <summary>A button (made at that path) wired to a method of the target's component with its arguments.</summary>
+    static void Button(string path, GameObject target, string component, string method, params object[] args) =>
+        Click(Obj(path, "UIButton", "BoxCollider"), target, component, method, args);
 }

@@ -111,6 +111,8 @@ public class ShopTests : IDisposable
         Assert.EndsWith("pay(30000045)", LastCall);
         Assert.Equal(2000, P.Gold);
         Assert.Empty(P.GetPlayerItemDic());
+        Runner.Exec("tap NewGiftButton");
+        Assert.True(Shown(Shop + "BuyGiftDialog/newGift"));
         Runner.Exec("tap Button-Back");
         Assert.False(Shown(Shop + "BuyGiftDialog"));
     }

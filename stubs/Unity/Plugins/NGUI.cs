@@ -84,13 +84,15 @@ public class EventDelegate
     public delegate void Callback();
     readonly MonoBehaviour target;
     readonly string method;
+    readonly object[] parameters;
 
-    public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; method = methodName; }
+    /// <summary>The parameters are the values the inspector gives the method.</summary>
+    public EventDelegate(MonoBehaviour target, string methodName, params object[] parameters) { this.target = target; method = methodName; this.parameters = parameters; }
 
-    /// <summary>Calls the target's parameterless method of that name.</summary>
-    public void Execute() { if (target) Messages.Call(target, method); }
+    /// <summary>Calls the target's method of that name with the parameters.</summary>
+    public void Execute() { if (target) Messages.Call(target, method, parameters); }
     internal EventDelegate Copy(Dictionary<Object, Object> map) =>
-        new EventDelegate(!ReferenceEquals(target, null) && map.TryGetValue(target, out var n) ? (MonoBehaviour)n : target, method);
+        new EventDelegate(!ReferenceEquals(target, null) && map.TryGetValue(target, out var n) ? (MonoBehaviour)n : target, method, parameters);
     public static void Execute(List<EventDelegate> list) { if (list != null) foreach (var d in list.ToList()) d.Execute(); }
 }
 

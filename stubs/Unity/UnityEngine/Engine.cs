@@ -248,12 +248,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Calls the parameterless method (or one whose parameters all have defaults); returns its result.</summary>
-        public static object Call(Component target, string name)
+        /// <summary>Calls the method taking these arguments (the other parameters have defaults); returns its result.</summary>
+        public static object Call(Component target, string name, params object[] args)
         {
-            var m = Methods(target.GetType(), name).FirstOrDefault(x => x.GetParameters().All(p => p.IsOptional));
+            var m = Methods(target.GetType(), name).FirstOrDefault(x => x.GetParameters().Length >= args.Length && x.GetParameters().Skip(args.Length).All(p => p.IsOptional));
             if (m == null) return null;
-            object res = Invoke(target, m, m.GetParameters().Select(p => p.DefaultValue).ToArray());
+            object res = Invoke(target, m, args.Concat(m.GetParameters().Skip(args.Length).Select(p => p.DefaultValue)).ToArray());
             if (res is IEnumerator e && target is MonoBehaviour mb && (name == "Start" || name == "Awake")) mb.StartCoroutine(e);
             return res;
         }
