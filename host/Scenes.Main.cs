@@ -117,6 +117,10 @@ public static partial class Scenes
         var path = (iTweenPath)Obj(Map + "BossMovePath", "iTweenPath").GetComponent(typeof(iTweenPath));
         path.pathName = "BossPath";
         path.nodes.AddRange(new[] { Vector3.zero, new Vector3(150, 300, 0), Vector3.zero });
+
+        // Settings: the button opens its panel of music and sound switches.
+        Button(Panel + "BLAnchor/Setting", map, "LevelChooseController", "OpenSetting");
+        foreach (var s in new[] { "Music", "Sound" }) Button(Panel + "BLAnchor/Setting/SettingPanel/" + s + "Button", map, "LevelChooseController", "Switch" + s);
     }
 
     /// <summary>The first object built that carries a component of that type name.</summary>

@@ -95,7 +95,7 @@ public static partial class Scenes
         Button(Center + "FeedbackDialog/CloseButton", feedback, "FeedbackDialog", "Close");
         feedback.SetActive(false);
 
-        // Buy module: tabs Live / Gold / Diamond over a list of goods rows (a row template).
+        // Buy module: tabs Live / Gold / Diamond over a list of goods rows (a row template), opened by the lives and diamond counters.
         foreach (var t in new[] { "liveButton", "goldButton", "diamondButton" })
             Set(Obj(Panel + "BuyModule/titleMgr/" + t, "BuyModuleTitleButtonScript", "UIButton", "BoxCollider"), "BuyModuleTitleButtonScript", "button", Obj(Panel + "BuyModule/titleMgr/" + t));
         Obj(Panel + "BuyModule/titleMgr", "TitleMgr");
@@ -103,7 +103,9 @@ public static partial class Scenes
         Button(Panel + "BuyModule/itemInfoMgr/itemInfoObj/BuyButton", goods, "ItemInfo", "Buy");
         Obj(Panel + "BuyModule/itemInfoMgr/grid", "UIGrid");
         Obj(Panel + "BuyModule/itemInfoMgr", "ItemInfoMgr");
-        Obj(Panel + "BuyModule", "BuyModuleScript");
+        Button(Panel + "BuyModule/BackButton", Obj(Panel + "BuyModule", "BuyModuleScript"), "BuyModuleScript", "Close");
+        Button(Panel + "TLAnchor/LiveInfos", Obj(Panel.TrimEnd('/')), "MainSceneScript", "OpenModule", Module.BuyModule, ItemType.Live);
+        Button(Panel + "TRAnchor/DiamondInfos", Obj(Panel.TrimEnd('/')), "MainSceneScript", "OpenModule", Module.BuyModule, ItemType.Diamond);
 
         CannonModule(Panel + "CannonModule");
         Obj(Panel + "BRAnchor/HouseButton", "HouseButton", "BoxCollider");
@@ -112,7 +114,7 @@ public static partial class Scenes
             Set(Obj(Center + "DailyReward/Day" + (i + 1), "DailyRewardInfo"), "DailyRewardInfo", "dailyReward", ResourcesMgr.Instance.DailyRewardList[i]);
     }
 
-    /// <summary>The cannon list scene (HouseButton): the cannon module on its own.</summary>
+    /// <summary>The cannon list scene (HouseButton): the cannon module on its own, and a back button to the scene left.</summary>
     static void CannonList()
     {
         Obj("UIRoot/Camera", "Camera");
@@ -122,6 +124,7 @@ public static partial class Scenes
         Obj(Center + "BonusDialog", "BonusDialog").SetActive(false);
         GoldItems(Center + "GoldItemMgr");
         CannonModule(Panel + "CannonModule");
+        Button(Panel + "CannonModule/backButton", Obj(Panel + "CannonModule"), "CannonModuleScript", "BackButton");
     }
 
     /// <summary>The cannon module: cannon sprites in a scroll view, arrows, points, level and skill bars, buy/upgrade.</summary>

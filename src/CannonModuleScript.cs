@@ -172,6 +172,11 @@ public class CannonModuleScript : BaseModuleScript {
 		}
 	}
 
+	// 返回按钮: 回到进入飞船列表前的场景 (HouseButton 记下的)
+	public void BackButton () {
+		Application.LoadLevel (Player.Instance.LastSceneName);
+	}
+
 	// 关闭所有声音
 	private void CloseAllRoleSound() {
 		SoundMgr.Instance.StopSound ("t1");

@@ -727,6 +727,21 @@ public class LevelChooseController : MonoBehaviour
 			forbidDic.Remove (key);
 		}
 	}
+
+	// 设置按钮: 打开或收起设置面板
+	public void OpenSetting(){
+		settingPanelObj.SetActive(!settingPanelObj.activeSelf);
+	}
+
+	// 设置面板的音乐, 音效开关 (开关状态是 SoundMgr 存的 PlayerPrefs)
+	public void SwitchMusic(){
+		SoundMgr.Instance.SetMusicOn(PlayerPrefs.GetInt("musicFlag", 1) == 0);
+	}
+
+	public void SwitchSound(){
+		SoundMgr.Instance.SetAudioOn(PlayerPrefs.GetInt("voiceFlag", 1) == 0);
+	}
+
 	private void ShowButton(int chapterId)
 	{
 		if (chapterId < 1 || chapterId > 12) {

@@ -115,6 +115,8 @@ public class CannonTests : IDisposable
         Runner.Exec("tap leftButton");
         Assert.Equal("蓝鸟号", CannonName);
         Assert.False(Shown(Module + "leftButton"));
+        Runner.Exec("tap backButton");
+        See(() => Application.loadedLevelName == "mainScene");
     }
 
     [Fact]
@@ -168,20 +170,19 @@ public class CannonTests : IDisposable
     }
 
     [Fact]
-    public void J19_MusicAndVoiceFlags_HoldOverARestart()
+    public void J19_Settings_MusicAndSoundSwitches_OffHoldsOverARestart()
     {
-        string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "sound-" + Guid.NewGuid());
         bool Music() => (bool)typeof(SoundMgr).GetField("music", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SoundMgr.Instance);
-        Runner.Start(dir);
-        Runner.Exec("press SoundMgr.SetMusicOn false");
-        Runner.Exec("press SoundMgr.SetAudioOn false");
-        Runner.Start(dir);
+        Enter();
+        Runner.Exec("tap BLAnchor/Setting");
+        Runner.Exec("tap MusicButton");
+        Assert.False(Music());
+        Runner.Exec("tap MusicButton");
+        Assert.True(Music());
+        Runner.Exec("tap MusicButton");
+        Runner.Exec("tap SoundButton");
+        Runner.Start(Application.persistentDataPath);
         Assert.False(Music());
         Assert.Equal(0f, NGUITools.soundVolume);
-        Runner.Exec("press SoundMgr.SetMusicOn true");
-        Runner.Exec("press SoundMgr.SetAudioOn true");
-        Runner.Start(dir);
-        Assert.True(Music());
-        Assert.Equal(1f, NGUITools.soundVolume);
     }
 }

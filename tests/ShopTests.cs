@@ -196,16 +196,16 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
-    public void J16_BuyModule_TabsListGoods_GoldPurchaseFeedback_CashRefused()
+    public void J16_BuyModule_FromTheCounters_TabsListGoods_SecondRowBought_CashRefused_BackToMap()
     {
         Enter();
-        Runner.Exec("press MainSceneScript.OpenModule BuyModule -");
+        Runner.Exec("tap DiamondInfos");
         string Rows() => string.Join("|", Runner.Named(Panel + "BuyModule").GetComponentsInChildren<ItemInfo>().Select(r => r.amountLabel.text + " " + r.priceLabel.text));
+        Assert.Equal("X 20 2|X 66 6", Rows());
         Runner.Exec("tap goldButton");
         Assert.Equal("X 8000 6|X 1000 1|X 3300 3", Rows());
         Assert.True(Shown(Tabs + "goldButton/choiceBackground"));
         Runner.Exec("tap diamondButton");
-        Assert.Equal("X 20 2|X 66 6", Rows());
         Assert.False(Shown(Tabs + "goldButton/choiceBackground"));
         BuyRow(0);
         Assert.True(Shown(Center + "Load"));
@@ -216,19 +216,20 @@ public class ShopTests : IDisposable
 
         Runner.Exec("tap liveButton");
         Assert.Equal("X 1 5|X 1 500", Rows());
-        BuyRow(1);
+        Runner.Exec("tap 520 480"); // the second row's buy button
         See(() => Shown(Center + "FeedbackDialog"));
         Assert.Equal("购买成功: 体力 x1", Text(Center + "FeedbackDialog/label"));
         Assert.Equal(1500, P.Gold);
         Assert.Equal("1500", Text(Panel + "TRAnchor/GoldInfos/label"));
+        Runner.Exec("tap BuyModule/BackButton");
+        Assert.False(Shown(Panel + "BuyModule"));
     }
 
     [Fact]
     public void J16_BuyModule_DiamondsShort_ServerMessageThenDiamondList()
     {
         Enter();
-        Runner.Exec("press MainSceneScript.OpenModule BuyModule -");
-        Runner.Exec("tap liveButton");
+        Runner.Exec("tap LiveInfos");
         BuyRow(0);
         See(() => Shown(Center + "Dialog"));
         Assert.Equal("钻石不足", Text(Center + "Dialog/label"));
