@@ -109,9 +109,8 @@ public static partial class Scenes
 
         CannonModule(Panel + "CannonModule");
         Obj(Panel + "BRAnchor/HouseButton", "HouseButton", "BoxCollider");
-        // Seven daily reward cells with their day's reward.
-        for (int i = 0; i < 7; i++)
-            Set(Obj(Center + "DailyReward/Day" + (i + 1), "DailyRewardInfo"), "DailyRewardInfo", "dailyReward", ResourcesMgr.Instance.DailyRewardList[i]);
+        // Seven daily reward cells (LocalButtonMgr fills them).
+        for (int i = 1; i <= 7; i++) Obj(Center + "DailyReward/Day" + i, "DailyRewardInfo");
     }
 
     /// <summary>The cannon list scene (HouseButton): the cannon module on its own, and a back button to the scene left.</summary>

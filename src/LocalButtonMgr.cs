@@ -2,7 +2,8 @@
  * Sets up the main-menu gift and shop buttons once the scene starts: both cannon icons show the
  * equipped cannon, the lucky and star gift buttons are shown or hidden, and the star and
  * stage-count gift dialogs are scheduled to open 0.8 seconds later. Every gift type goes through
- * OpenGiftDilog, which passes a type number to the shared BuyGiftDialog.
+ * OpenGiftDilog, which passes a type number to the shared BuyGiftDialog. It also fills the
+ * seven daily reward cells.
  */
 using System;
 using UnityEngine;
@@ -80,6 +81,15 @@ public class LocalButtonMgr:MonoBehaviour
         if (!luckyButtonObj.activeSelf&&starButtonObj.activeSelf)
         {
             starButtonObj.transform.localPosition = luckyButtonObj.transform.localPosition;
+        }
+        // 每日奖励: DailyRewardId 之前的天已领取 (1), 当天可领时为 0, 其余未领取 (2)
+        DailyRewardInfo[] days = transform.Find("CenterAnchor/DailyReward").GetComponentsInChildren<DailyRewardInfo>();
+        for (int i = 0; i < days.Length; i++)
+        {
+            days[i].dailyReward = ResourcesMgr.Instance.DailyRewardList[i];
+            int id = days[i].dailyReward.Id;
+            days[i].status = id < Player.Instance.DailyRewardId ? 1 : id == Player.Instance.DailyRewardId && Player.Instance.canGetDailyReward ? 0 : 2;
+            days[i].Refresh();
         }
     }
 

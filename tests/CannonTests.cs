@@ -157,14 +157,12 @@ public class CannonTests : IDisposable
     [Fact]
     public void J19_DailyRewardCells_DrawRewardAndState()
     {
-        Enter();
+        Enter(() => P.DailyRewardId = 2);
         var days = Runner.Named(Center + "DailyReward").GetComponentsInChildren<DailyRewardInfo>();
-        days[0].status = 1; days[1].status = 0; days[2].status = 2; days[6].status = 2;
-        foreach (var d in days) d.Refresh();
         Assert.Equal("yellow 100", days[0].background.spriteName + " " + days[0].bottomLabel.text);
         Assert.True(days[1].showReceiveLabel.gameObject.activeSelf);
         Assert.False(days[1].bottomLabel.gameObject.activeSelf);
-        Assert.Equal("green", days[2].background.spriteName);
+        Assert.Equal("green 300", days[2].background.spriteName + " " + days[2].bottomLabel.text);
         Assert.False(days[6].bottomLabel.gameObject.activeSelf);
         Assert.Equal(110, days[6].texture.height);
     }

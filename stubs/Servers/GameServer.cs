@@ -124,6 +124,9 @@ public static class GameServer
     {
         var p = new PlayerMsg { level = 1, gold = 2000, live = 5, max_chapter_id = 1, cur_cannonId = 1 };
         p.playerCannonMsgs.Add(new PlayerCannonMsg { cannon_id = 1, level = 1 });
+        // The daily reward to receive next (the first day's) and whether it can be received now.
+        p.daily_reward_id = 1;
+        p.can_get_daily_reward = true;
         return p;
     }
 
