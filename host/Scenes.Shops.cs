@@ -29,7 +29,7 @@ public static partial class Scenes
         Button(Shop + "BuyGiftDialog/Button-Back", gift, "BuyGiftDialog", "Close");
         Button(Shop + "BuyGiftDialog/InnerFrame/BuyButton", gift, "BuyGiftDialog", "Buy");
         for (int i = 1; i <= 3; i++) Button(Shop + "BuyGiftDialog/InnerFrame/Pack" + i, gift, "BuyGiftDialog", "Buy" + i);
-        Button(Panel + "TRAnchor/NewGiftButton", gift, "BuyGiftDialog", "Open");
+        Button(Panel + "TRAnchor/NewGiftButton", gift, "BuyGiftDialog", "Open", 1);
         Button(Panel + "TRAnchor/OverflowGiftButton", Obj(Panel.TrimEnd('/')), "LocalButtonMgr", "OpenOverFlowGiftDialog");
         foreach (var d in new[] { "LuckyGiftDialog", "StarGiftDialog" })
         {
@@ -95,7 +95,7 @@ public static partial class Scenes
         Button(Center + "FeedbackDialog/CloseButton", feedback, "FeedbackDialog", "Close");
         feedback.SetActive(false);
 
-        // Buy module: tabs Live / Gold / Diamond over a list of goods rows (a row template).
+        // Buy module: tabs Live / Gold / Diamond over a list of goods rows (a row template), opened by the lives and diamond counters.
         foreach (var t in new[] { "liveButton", "goldButton", "diamondButton" })
             Set(Obj(Panel + "BuyModule/titleMgr/" + t, "BuyModuleTitleButtonScript", "UIButton", "BoxCollider"), "BuyModuleTitleButtonScript", "button", Obj(Panel + "BuyModule/titleMgr/" + t));
         Obj(Panel + "BuyModule/titleMgr", "TitleMgr");
@@ -103,16 +103,17 @@ public static partial class Scenes
         Button(Panel + "BuyModule/itemInfoMgr/itemInfoObj/BuyButton", goods, "ItemInfo", "Buy");
         Obj(Panel + "BuyModule/itemInfoMgr/grid", "UIGrid");
         Obj(Panel + "BuyModule/itemInfoMgr", "ItemInfoMgr");
-        Obj(Panel + "BuyModule", "BuyModuleScript");
+        Button(Panel + "BuyModule/BackButton", Obj(Panel + "BuyModule", "BuyModuleScript"), "BuyModuleScript", "Close");
+        Button(Panel + "TLAnchor/LiveInfos", Obj(Panel.TrimEnd('/')), "MainSceneScript", "OpenModule", Module.BuyModule, ItemType.Live);
+        Button(Panel + "TRAnchor/DiamondInfos", Obj(Panel.TrimEnd('/')), "MainSceneScript", "OpenModule", Module.BuyModule, ItemType.Diamond);
 
         CannonModule(Panel + "CannonModule");
         Obj(Panel + "BRAnchor/HouseButton", "HouseButton", "BoxCollider");
-        // Seven daily reward cells with their day's reward.
-        for (int i = 0; i < 7; i++)
-            Set(Obj(Center + "DailyReward/Day" + (i + 1), "DailyRewardInfo"), "DailyRewardInfo", "dailyReward", ResourcesMgr.Instance.DailyRewardList[i]);
+        // Seven daily reward cells (LocalButtonMgr fills them).
+        for (int i = 1; i <= 7; i++) Obj(Center + "DailyReward/Day" + i, "DailyRewardInfo");
     }
 
-    /// <summary>The cannon list scene (HouseButton): the cannon module on its own.</summary>
+    /// <summary>The cannon list scene (HouseButton): the cannon module on its own, and a back button to the scene left.</summary>
     static void CannonList()
     {
         Obj("UIRoot/Camera", "Camera");
@@ -122,6 +123,7 @@ public static partial class Scenes
         Obj(Center + "BonusDialog", "BonusDialog").SetActive(false);
         GoldItems(Center + "GoldItemMgr");
         CannonModule(Panel + "CannonModule");
+        Button(Panel + "CannonModule/backButton", Obj(Panel + "CannonModule"), "CannonModuleScript", "BackButton");
     }
 
     /// <summary>The cannon module: cannon sprites in a scroll view, arrows, points, level and skill bars, buy/upgrade.</summary>
@@ -156,7 +158,7 @@ public static partial class Scenes
         mgr.SetActive(false);
     }
 
-    /// <summary>A button (made at that path) wired to a method of the target's component.</summary>
-    static void Button(string path, GameObject target, string component, string method) =>
-        Click(Obj(path, "UIButton", "BoxCollider"), target, component, method);
+    /// <summary>A button (made at that path) wired to a method of the target's component with its arguments.</summary>
+    static void Button(string path, GameObject target, string component, string method, params object[] args) =>
+        Click(Obj(path, "UIButton", "BoxCollider"), target, component, method, args);
 }
