@@ -946,6 +946,9 @@ public class InGameUI : Singleton<InGameUI>
         Time.timeScale = 1;
         tutorialPanel.gameObject.SetActive(true);
         tutorialPanel.transform.localPosition = Vector3.zero;
+        processor.dialog = dialog;
+        processor.threadProcess = () => Player.Instance.GetPlayerDao().DoneNewerGuide(Player.Instance);
+        processor.StartTread();
     }
 
     public void OnDetailButton()

@@ -139,6 +139,11 @@ public class PlayerDAO {
 		Refresh(p, Request<PlayerMsg>(SERVER.GameServer, Command.USEITEM, request));
 	}
 
+	// 新手关打完, 服务器记下新手引导已完成
+	public void DoneNewerGuide(Player p) {
+		p.GuideDone = Request<PlayerMsg>(SERVER.GameServer, Command.DONENEWERGUIDE, new RequestIdCmd()).guide_done;
+	}
+
 	// 飞船、礼包等本地数据存在手机上
 	public void SaveData(Player p) {
 		p.SaveData();

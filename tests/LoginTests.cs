@@ -134,6 +134,7 @@ public class LoginTests
     {
         Launch(NewDevice());
         QQLogin();
+        Player.Instance.GetPlayerDao().DoneNewerGuide(Player.Instance);
         Runner.Exec("tap EnterButton");
         See(() => Application.loadedLevelName == "loading");
         Assert.Equal("mainScene", LevelMgr.Instance.LevelToLoad);

@@ -23,8 +23,9 @@ public class ShopTests : IDisposable
     public void Dispose() => Unlock();
 
     /// <summary>A new phone logs in by QQ as a new player: the profile, the connections and the game's statics
-    /// are reset as a fresh app would have them; "reset" and "started" add what a test class needs.</summary>
-    internal static void LogIn(string name, Action reset = null, Action started = null)
+    /// are reset as a fresh app would have them, and the tutorial level is behind it unless guideDone is false;
+    /// "reset" and "started" add what a test class needs.</summary>
+    internal static void LogIn(string name, Action reset = null, Action started = null, bool guideDone = true)
     {
         string device = name + "-" + Guid.NewGuid().ToString("N");
         Environment.SetEnvironmentVariable("DEVICE_ID", device);
@@ -41,6 +42,8 @@ public class ShopTests : IDisposable
         See(() => Shown("QQButton"));
         Runner.Exec("tap QQButton");
         See(() => Shown("EnterButton"));
+        // Past the tutorial level: the end of that level tells the server so.
+        if (guideDone) P.GetPlayerDao().DoneNewerGuide(P);
     }
 
     /// <summary>A new phone (new profile: 2000 gold, cannon 1) logs in by QQ, plays the given progress on the

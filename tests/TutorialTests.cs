@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -91,11 +93,13 @@ public class TutorialTests
     static void ShootSame() => PlayTests.Shoot(Birds.Where(b => b.GetKind() == ShootPoint.Instance.GetNowKind())
         .OrderBy(b => Vector3.Distance(b.transform.position, ShootPoint.Instance.transform.position)).First().transform.position);
 
+    /// <summary>A new player's first entry plays the tutorial level; its end is told to the server, so the same
+    /// player's next login enters the main scene.</summary>
     [Fact]
-    public void J29_TutorialLevel_WavesToThePanel()
+    public void J29_TutorialLevel_FirstEntry_WavesToThePanel_NextLoginToTheMainScene()
     {
-        PlayTests.Play(1);
-        Runner.Exec("press LevelMgr.LoadLevelByLoading -2");
+        ShopTests.LogIn("tutorial", guideDone: false);
+        Runner.Exec("tap EnterButton");
         Assert.True(Runner.WaitUntil(() => Application.loadedLevelName == "-2" && TutorialMgr.Step == 1));
         Assert.Equal("点击屏幕发射小球,三个同色小球相连就会消除", Mission);
         Assert.False(Shown("Skill1"));
@@ -116,7 +120,16 @@ public class TutorialTests
         Assert.Equal(gold, Player.Instance.Gold);
         Assert.True(Runner.WaitUntil(() => Shown("TutorialPanel")));
         Runner.Exec("tap MenuButton");
-        Assert.True(Runner.WaitUntil(() => Application.loadedLevelName == "MainScene"));
+        Assert.True(Runner.WaitUntil(() => Application.loadedLevelName == "MainScene" && Shown("LevelChooseController")));
+        // The phone restarted: the server's record takes the same player to the main scene.
+        NetworkCommunicationMgr.INSTANCE.Clear();
+        Player.Instance.Init = false;
+        Runner.Start(Path.Combine(Path.GetTempPath(), Environment.GetEnvironmentVariable("DEVICE_ID")));
+        Assert.True(Runner.WaitUntil(() => Shown("QQButton")));
+        Runner.Exec("tap QQButton");
+        Assert.True(Runner.WaitUntil(() => Shown("EnterButton")));
+        Runner.Exec("tap EnterButton");
+        Assert.True(Runner.WaitUntil(() => Application.loadedLevelName == "mainScene"));
     }
 
     /// <summary>Endless: the first full cannon bar shows the skill hint, which holds the chain until the skill is used;

@@ -107,6 +107,9 @@ public static class GameServer
                 if (item == null || item.amount < use.amount) throw new ResponseException(4, "道具不足");
                 item.amount -= use.amount;
                 return player;
+            case "DONENEWERGUIDE":
+                player.guide_done = true;
+                return player;
             case "QUERYRANK":
             case "QUERYFRIENDS":
                 var q = Read<RequestQueryFriendsCmd>(body);
