@@ -35,6 +35,8 @@ public static partial class Scenes
         Button(l + "ContinueButton", ui, "InGameUI", "ContinueStage");
         Obj(l + "ContinueButton/lostLabel", "UILabel");
         Button(l + "OverButton", ui, "InGameUI", "OnOverButton");
+        // Play again: back to the level's prepare panel on the map, or to the endless screen.
+        Button(l + "RestartButton", ui, "InGameUI", "OnRestartButton");
         Button(UiPanel + "LevelUpPanel/OkButton", ui, "InGameUI", "DisLevelUpPanel");
         var friend = Obj(UiPanel + "OverFriendPanel");
         // The cards move by Translate, in world units: NGUI's root scale (2/640) sets their pace.

@@ -11,6 +11,11 @@ public static partial class Scenes
         Obj("UIRoot/Camera", "Camera");
         MainMap();
         MainShops();
+        // The endless mode's screen (PreparedModule): opened by a menu button, its start plays level -1.
+        var endless = Obj(Panel + "PreparedModule", "PreparedModuleScript");
+        Button(Panel + "BRAnchor/EndlessButton", endless, "PreparedModuleScript", "OnOpenButton");
+        Button(Panel + "PreparedModule/StartButton", endless, "PreparedModuleScript", "OnStart");
+        Button(Panel + "PreparedModule/BackButton", endless, "PreparedModuleScript", "OnBack");
         // MainSceneScript's modules in Module order: the object carrying the module's class (Module or Module+"Script").
         Set(Obj("UIRoot/Camera/Panel"), "MainSceneScript", "modules", Enum.GetNames(typeof(Module)).Select(m => Carrying(m) ?? Carrying(m + "Script")).ToArray());
     }

@@ -148,7 +148,7 @@ public class BossTests
     static GameState State => GameStateController.Instance.GetGameState();
 
     [Fact]
-    public void J28_Endless_Waves_RingWithItsSpecialWaveAndBallQueue_BackToTheMainChain_Boss_FriendBox_EndGame()
+    public void J28_Endless_FromItsScreen_Waves_RingWithItsSpecialWaveAndBallQueue_BackToTheMainChain_Boss_FriendBox_EndGame_AgainToTheScreen()
     {
         Enter(0);
         // A player who has seen the cannon-skill and bubble tips.
@@ -160,7 +160,8 @@ public class BossTests
             new PlayerProto.PlayerFriendScoreMsg { name = "B", score = 100000, player_id = "b" },
         };
         UnityEngine.Random.InitState(1);
-        Runner.Exec("press LevelMgr.LoadLevelByLoading -1");
+        Runner.Exec("tap EndlessButton");
+        Runner.Exec("tap StartButton");
         See(() => Application.loadedLevelName == "-1");
         Runner.Wait(3);
         Assert.Equal("波次:2", Text("myWaveText"));
@@ -198,6 +199,11 @@ public class BossTests
         See(() => Shown("ReLifePanel"));
         string score = Text("myScoreText");
         See(() => P.MaxScore.ToString() == score);
+
+        // Play again: the endless screen.
+        See(() => Shown("LostPanel/RestartButton"));
+        Runner.Exec("tap LostPanel/RestartButton");
+        See(() => Shown(ShopTests.Panel + "PreparedModule"));
     }
 
     /// <summary>9 of the stage's 10 gold taken before: each wave brings one mine, not one per 12 birds.</summary>

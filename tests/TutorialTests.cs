@@ -137,8 +137,9 @@ public class TutorialTests
     [Fact]
     public void SkillHint_OncePerPlayer()
     {
-        PlayTests.Play(1);
-        Runner.Exec("press LevelMgr.LoadLevelByLoading -1");
+        ShopTests.Enter();
+        Runner.Exec("tap EndlessButton");
+        Runner.Exec("tap StartButton");
         Assert.True(Runner.WaitUntil(() => Application.loadedLevelName == "-1"));
         Runner.Wait(3);
         ShootPoint.Instance.AddSkillProg(200);
