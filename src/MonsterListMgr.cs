@@ -1186,8 +1186,7 @@ public void OnBack() {
 /// </summary>
 /// <param name="_list">怪物颜色清单.</param>
 public void SetRemoveListForTutorial(List<int> _list) {
-        myList.Clear();
-        removedList.Clear();
+        ClearAllMonsters();
         foreach (int item in _list) {
             removedList.Add(MonsterCreator.Instance.NewMonster(item));
         }

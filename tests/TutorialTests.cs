@@ -47,6 +47,8 @@ public class TutorialTests
         Assert.False(Shown("HandMover"));
         Assert.True(CannonFree);
         Assert.DoesNotContain(Birds, b => b.spr.color.Equals(Color.gray));
+        // Every bird out is in the chain, or loaded in the cannon (two balls).
+        Assert.Equal(Birds.Count + 2, Object.FindObjectsOfType(typeof(Monster)).Length);
     }
 
     [Fact]
