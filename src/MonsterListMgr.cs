@@ -268,6 +268,7 @@ public List<Monster> GetMyList() {
         ClearAllMonsters(false, true);
         foreach (Monster item in _list) {
             myList.Add(item);
+            item.SetStep(item.GetStep());
         }
         endMonster = myList.Count > 0 ? myList[myList.Count - 1] : null;
     }

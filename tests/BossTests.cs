@@ -188,6 +188,7 @@ public class BossTests
         Messenger<bool>.RemoveListener("PathChange", seed);
         Assert.False(Shown("BallShower"));
         Assert.Equal(main, Birds.Take(main.Count));
+        Assert.All(main, b => Assert.Equal(LevelMgr.Instance.GetPosByStep(b.GetStep()), b.transform.position));
         Assert.True(Shown("backObj"));
         Assert.Empty(Bosses);
         Runner.Wait(3.2f);
