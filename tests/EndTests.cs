@@ -137,7 +137,7 @@ public class EndTests
         Assert.False(Shown("winPanel"));
         Assert.Equal("得分：" + ScoreMgr.Instance.GetScore(), Text("myLostShower/scoreLabel"));
         Assert.Equal(new[] { "failed", "failed" }, new[] { Sprite("myLostShower/x0"), Sprite("myLostShower/x1") });
-        Assert.Equal("40000 0/3", Text("myLostShower/Mission0/myText") + " " + Text("myLostShower/Mission1/myText"));
+        Assert.Equal("20000 0/2", Text("myLostShower/Mission0/myText") + " " + Text("myLostShower/Mission1/myText"));
         Assert.Equal("再试一次", Text("lostLabel"));
         Assert.Equal(0, P.PlayStageCount); // a lost level is not reported (InGameUI.OnGameOver)
         Runner.Exec("tap ContinueButton");

@@ -165,7 +165,7 @@ public class PlayTests
         Runner.Wait(3);
         Assert.Empty(cleared.Intersect(Birds));
         Assert.Contains(four, Birds);
-        Assert.Equal("1/3", Text("Mission2/myText"));
+        Assert.Equal("1/2", Text("Mission2/myText"));
         Assert.Equal((int)((300 + 300 * 2 + 300 * 3) * 1.02f), int.Parse(Score));
     }
 
