@@ -289,7 +289,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void ItemSkillEffects_SkillFull_BombChange_BallBack_FireBlast()
+    public void ItemSkillEffects_SkillFull_BombChange_BallBack_AddTime()
     {
         Play(9);
         Runner.Exec("tap Skill2/buttonObj");
@@ -302,11 +302,10 @@ public class PlayTests
         Runner.Exec("tap Skill4/buttonObj");
         Runner.Wait(1);
         Assert.True(Birds[0].GetStep() < front);
-        int count = Birds.Count;
+        float left = GameStateController.Instance.GetLeftTime();
         Runner.Exec("tap Skill1/buttonObj");
-        Runner.Wait(1);
-        Assert.True(Birds.Count < count - 5);
-        Assert.Equal(2000 - 300 - 300 - 200 - 200, P.Gold);
+        Assert.True(GameStateController.Instance.GetLeftTime() > left + 14);
+        Assert.Equal(2000 - 300 - 300 - 200 - 100, P.Gold);
     }
 
     [Fact]
