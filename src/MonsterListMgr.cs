@@ -268,6 +268,7 @@ public List<Monster> GetMyList() {
         ClearAllMonsters(false, true);
         foreach (Monster item in _list) {
             myList.Add(item);
+            item.SetStep(item.GetStep());
         }
         endMonster = myList.Count > 0 ? myList[myList.Count - 1] : null;
     }
@@ -1186,8 +1187,7 @@ public void OnBack() {
 /// </summary>
 /// <param name="_list">怪物颜色清单.</param>
 public void SetRemoveListForTutorial(List<int> _list) {
-        myList.Clear();
-        removedList.Clear();
+        ClearAllMonsters();
         foreach (int item in _list) {
             removedList.Add(MonsterCreator.Instance.NewMonster(item));
         }

@@ -165,7 +165,7 @@ public class PlayTests
         Runner.Wait(3);
         Assert.Empty(cleared.Intersect(Birds));
         Assert.Contains(four, Birds);
-        Assert.Equal("1/3", Text("Mission2/myText"));
+        Assert.Equal("1/2", Text("Mission2/myText"));
         Assert.Equal((int)((300 + 300 * 2 + 300 * 3) * 1.02f), int.Parse(Score));
     }
 
@@ -291,7 +291,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void ItemSkillEffects_SkillFull_BombChange_BallBack_FireBlast()
+    public void ItemSkillEffects_SkillFull_BombChange_BallBack_AddTime()
     {
         Play(9);
         Runner.Exec("tap Skill2/buttonObj");
@@ -304,11 +304,10 @@ public class PlayTests
         Runner.Exec("tap Skill4/buttonObj");
         Runner.Wait(1);
         Assert.True(Birds[0].GetStep() < front);
-        int count = Birds.Count;
+        float left = GameStateController.Instance.GetLeftTime();
         Runner.Exec("tap Skill1/buttonObj");
-        Runner.Wait(1);
-        Assert.True(Birds.Count < count - 5);
-        Assert.Equal(2000 - 300 - 300 - 200 - 200, P.Gold);
+        Assert.True(GameStateController.Instance.GetLeftTime() > left + 14);
+        Assert.Equal(2000 - 300 - 300 - 200 - 100, P.Gold);
     }
 
     [Fact]
