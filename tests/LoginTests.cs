@@ -6,7 +6,7 @@ using Xunit;
 public class LoginTests
 {
     /// <summary>Switches the phone on: the game starts afresh (no connection, empty profile) on that device's folder and id.</summary>
-    static void Launch(string device)
+    internal static void Launch(string device)
     {
         Environment.SetEnvironmentVariable("DEVICE_ID", device);
         NetworkCommunicationMgr.INSTANCE.Clear();
@@ -22,7 +22,7 @@ public class LoginTests
     static bool Shown(string name) => Runner.Named(name) != null;
     static void See(Func<bool> condition, float seconds = 10) => Assert.True(Runner.WaitUntil(condition, seconds));
 
-    static void QQLogin()
+    internal static void QQLogin()
     {
         See(() => Shown("QQButton"));
         Runner.Exec("tap QQButton");

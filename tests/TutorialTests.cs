@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -124,12 +123,8 @@ public class TutorialTests
         Runner.Exec("tap MenuButton");
         Assert.True(Runner.WaitUntil(() => Application.loadedLevelName == "MainScene" && Shown("LevelChooseController")));
         // The phone restarted: the server's record takes the same player to the main scene.
-        NetworkCommunicationMgr.INSTANCE.Clear();
-        Player.Instance.Init = false;
-        Runner.Start(Path.Combine(Path.GetTempPath(), Environment.GetEnvironmentVariable("DEVICE_ID")));
-        Assert.True(Runner.WaitUntil(() => Shown("QQButton")));
-        Runner.Exec("tap QQButton");
-        Assert.True(Runner.WaitUntil(() => Shown("EnterButton")));
+        LoginTests.Launch(Environment.GetEnvironmentVariable("DEVICE_ID"));
+        LoginTests.QQLogin();
         Runner.Exec("tap EnterButton");
         Assert.True(Runner.WaitUntil(() => Application.loadedLevelName == "mainScene"));
     }
