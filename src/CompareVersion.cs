@@ -21,11 +21,11 @@ public class CompareVersion : MonoBehaviour
     private bool isDownloadFinish = true;//判断是否下载结束
     private static int versionCount;//版本相差量
     private static List<int> versionSize;//下载文件大小
-    private static string gameUrl = "http://downloads.example/game/starzuma.apk";//游戏库地址
+    private static string gameUrl = "https://downloads.example/game/starzuma.apk";//游戏库地址
 #if UNITY_EDITOR
-    public static string serverVersionUrl = "http://downloads.example/game/version-editor.txt";//服务器版本号地址
+    public static string serverVersionUrl = "https://downloads.example/game/version-editor.txt";//服务器版本号地址
 #else
-         public static string serverVersionUrl = "http://downloads.example/game/version.txt";//服务器版本号地址
+         public static string serverVersionUrl = "https://downloads.example/game/version.txt";//服务器版本号地址
 #endif
 	
     public QQLoginButton qqLoginButton;//微信登录
@@ -35,6 +35,7 @@ public class CompareVersion : MonoBehaviour
     public UILabel downloadTxt;//下载百分比
     private bool curVersionFinish = false;//初始化判断
     private int curVersionSize = 0;//当前下载大小
+    private int downloadedSize = 0;//已下载大小
     private static bool inited = false;//判断初始化
     private static Dictionary<string, int> gs;
     private static Dictionary<string, int> gt;
@@ -49,7 +50,7 @@ public class CompareVersion : MonoBehaviour
     {
         if (curVersionSize != 0)
         {
-            downloadSilder.value += 100f/curVersionSize;
+            downloadSilder.value = (float)downloadedSize / curVersionSize;
             downloadTxt.text = downloadSilder.value.ToString("P0");
         }
         //load finish
@@ -260,7 +261,7 @@ public class CompareVersion : MonoBehaviour
                     string[] currentUrl = serverResourceUrl.Split('.');
                     for (int j = 0; j < currentUrl.Length; j++)
                     {
-                        currentNun[currentNun.Length - 2] = (Convert.ToInt32(currentNun[currentNun.Length - 1]) + 1).ToString();
+                        currentUrl[currentUrl.Length - 2] = (Convert.ToInt32(currentNun[currentNun.Length - 1]) + i).ToString();
                         url += currentUrl[j] + (j == currentUrl.Length - 1 ? string.Empty : ".");
                     }
                     WWW w = null;
@@ -282,6 +283,7 @@ public class CompareVersion : MonoBehaviour
                     {
                         string[] fileName = url.Split('/');
                         File.WriteAllBytes(Application.persistentDataPath+"/"+ fileName[fileName.Length-1], w.bytes);
+                        downloadedSize += w.size;
                         if (!UnPackFiles(Application.persistentDataPath + "/", Application.persistentDataPath + "/" + fileName[fileName.Length - 1]))
                         {
                             dialog.Open("资源文件解压失败,请重新下载游戏", null);
@@ -329,6 +331,7 @@ public class CompareVersion : MonoBehaviour
                 }
                 else
                 {
+                    downloadedSize = curVersionSize;
                     curVersionFinish = true;
                 }
             }
@@ -347,7 +350,7 @@ public class CompareVersion : MonoBehaviour
 
             path = Path.GetDirectoryName(path);
 
-            ZipInputStream zipStream = new ZipInputStream(File.OpenRead(filePath));
+            using ZipInputStream zipStream = new ZipInputStream(File.OpenRead(filePath));
 
             ZipEntry entry;
 
@@ -368,7 +371,7 @@ public class CompareVersion : MonoBehaviour
                     }
                     else if (entry.CompressedSize > 0)
                     {
-                        FileStream streamWriter = File.Create(completePath);
+                        using FileStream streamWriter = File.Create(completePath);
 
                         int size = 2048;
 
@@ -399,7 +402,7 @@ public class CompareVersion : MonoBehaviour
         }
         catch (Exception)
         {
-            throw;
+            return false;
         }
     }
 

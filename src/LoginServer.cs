@@ -244,8 +244,7 @@ public class LoginServer : MonoBehaviour {
 			}
 		}
 		if(!responseLoginCmd.auth_succ){
-			responseException = new ResponseException(2001, string.Empty);
-			return;
+			throw responseException = new ResponseException(2001, string.Empty);
 		}	
 	}
 	

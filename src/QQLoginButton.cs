@@ -24,7 +24,7 @@ public class QQLoginButton : MonoBehaviour {
 				StartCoroutine(compareVersion.InitServerVersion(CompareVersion.serverVersionUrl));
 			} else {
 				dialog.Open("检测到游戏更新,是否进行下载?", delegate(){
-					Application.OpenURL("http://downloads.example/starzuma.apk");
+					Application.OpenURL("https://downloads.example/starzuma.apk");
 				}, delegate(){
 					qqloginButton.gameObject.SetActive(true);
 				});

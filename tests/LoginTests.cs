@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -29,14 +30,10 @@ public class LoginTests
         See(() => Shown("EnterButton"));
     }
 
-    [Fact]
-    public void J1_VersionCheck()
+    /// <summary>Starts a phone while the version server announces a resource update, and takes it.</summary>
+    static void Update(string device, string version)
     {
-        Launch(NewDevice());
-        See(() => Shown("QQButton"));
-
-        string device = NewDevice(), dir = Path.Combine(Path.GetTempPath(), device);
-        VersionServer.ResourceVersion = "resource-version:1.1";
+        VersionServer.ResourceVersion = version;
         try
         {
             Launch(device);
@@ -45,10 +42,27 @@ public class LoginTests
             See(() => DialogText() == "游戏更新成功");
         }
         finally { VersionServer.ResourceVersion = null; }
+    }
+
+    [Fact]
+    public void J1_VersionCheck()
+    {
+        Launch(NewDevice());
+        See(() => Shown("QQButton"));
+
+        string device = NewDevice(), dir = Path.Combine(Path.GetTempPath(), device);
+        Update(device, "resource-version:1.1");
         Assert.True(File.Exists(Path.Combine(dir, "version1.1.zip")));
         Assert.Equal("resources resource-version:1.1", File.ReadAllText(Path.Combine(dir, "update.txt")));
         Assert.Equal("resource-version:1.1", PlayerPrefs.GetString("ResourceVersion"));
         Assert.True(Shown("QQButton"));
+        string zip = Path.Combine(dir, "version1.1.zip"), cut = Path.Combine(dir, "cut.zip");
+        File.WriteAllBytes(cut, File.ReadAllBytes(zip)[..1000]);
+        Assert.False(Runner.Find<CompareVersion>().UnPackFiles(dir + "/", cut));
+
+        device = NewDevice(); dir = Path.Combine(Path.GetTempPath(), device);
+        Update(device, "resource-version:1.3"); // two versions behind: each package in turn
+        Assert.Equal(new[] { "version1.1.zip", "version1.2.zip", "version1.3.zip" }, Directory.GetFiles(dir, "*.zip").Select(Path.GetFileName).Order());
 
         VersionServer.ProgramVersion = "2.0";
         try
@@ -56,12 +70,16 @@ public class LoginTests
             Launch(NewDevice());
             See(() => DialogText() == "检测到游戏更新,是否进行更新?");
             Runner.Exec("tap OKButton");
+            Runner.Exec("tap QQButton");
+            See(() => DialogText() == "检测到游戏更新,是否进行下载?");
+            Runner.Exec("tap OKButton");
         }
         finally { VersionServer.ProgramVersion = null; }
-        Assert.Contains("http://downloads.example/game/starzuma.apk", Application.OpenedUrls);
+        Assert.Contains("https://downloads.example/game/starzuma.apk", Application.OpenedUrls);
+        Assert.Contains("https://downloads.example/starzuma.apk", Application.OpenedUrls);
 
         string server = WWW.UrlMap["downloads.example"];
-        WWW.UrlMap["downloads.example"] = "127.0.0.1:1";
+        WWW.UrlMap["downloads.example"] = "http://127.0.0.1:1";
         try
         {
             Launch(NewDevice());
@@ -105,6 +123,14 @@ public class LoginTests
         finally { ResourcesMgr.Instance.ServerPort = port; }
         Runner.Exec("press Dialog.OnOK");
         See(() => Shown("EnterButton"));
+
+        Launch(device); // the sign-in answers with a token the login server does not take
+        See(() => Shown("QQButton"));
+        Phone.UnitySendMessage("TencentAndroidReceiver", "LoginMessage",
+            "{\"openid\":\"" + device + "\",\"access_token\":\"at-expired\",\"pay_token\":\"pt\",\"pf\":\"android\",\"pfkey\":\"k\"}");
+        See(() => DialogText() != null);
+        Runner.Wait(3);
+        Assert.False(Shown("EnterButton"));
     }
 
     [Fact]

@@ -68,7 +68,8 @@ public static class GameServer
                 string id = auth.platform_id ?? "guest-" + auth.device_id;
                 return new ResponseAuthCmd
                 {
-                    auth_succ = true, auth = id, gameserver_ip = "127.0.0.1", gameserver_port = gamePort,
+                    auth_succ = auth.platform_id == null || auth.access_token == "at-" + auth.platform_id, // the sign-in stand-in's token
+                    auth = id, gameserver_ip = "127.0.0.1", gameserver_port = gamePort,
                     need_sync = auth.platform_id != null && !records.ContainsKey(id) && records.ContainsKey("guest-" + auth.device_id),
                 };
             case "LOGIN":

@@ -11,6 +11,6 @@ public static class Servers
         if (started) return;
         started = true;
         GameServer.Start(ResourcesMgr.Instance.ServerPort);
-        WWW.UrlMap["downloads.example"] = "127.0.0.1:" + VersionServer.Start();
+        WWW.UrlMap["downloads.example"] = "http://127.0.0.1:" + VersionServer.Start();
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the game's version/download server (downloads.example): HTTP on 127.0.0.1, the version JSON and a resource zip.
+// Stand-in for the game's version/download server (https://downloads.example): plain HTTP on 127.0.0.1, the version JSON and a resource zip.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -34,18 +34,21 @@ public static class VersionServer
         int steps = int.Parse(resource.Substring(resource.IndexOf('.') + 1));
         byte[] body = c.Request.Url.AbsolutePath.EndsWith(".zip") ? zip : Encoding.UTF8.GetBytes(
             "{\"program_version\":\"" + (ProgramVersion ?? local[1]) + "\",\"resource_version\":\"" + resource +
-            "\",\"url\":\"http://downloads.example/game/resource.zip\",\"resource_version_size\":[" + string.Join(",", Enumerable.Repeat(zip.Length, steps)) + "]}");
+            "\",\"url\":\"https://downloads.example/game/version" + resource.Substring(resource.IndexOf(':') + 1) + ".zip\",\"resource_version_size\":[" + string.Join(",", Enumerable.Repeat(zip.Length, steps)) + "]}");
         c.Response.OutputStream.Write(body);
         c.Response.Close();
     }
 
-    /// <summary>The resource update: one file, unpacked into the device's folder.</summary>
+    /// <summary>The resource update, unpacked into the device's folder: one file and a blank placeholder picture of 1 MB.</summary>
     static byte[] Zip()
     {
         var ms = new MemoryStream();
         using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-        using (var w = new StreamWriter(zip.CreateEntry("update.txt").Open()))
-            w.Write("resources " + ResourceVersion);
+        {
+            using (var w = new StreamWriter(zip.CreateEntry("update.txt").Open()))
+                w.Write("resources " + ResourceVersion);
+            using (var s = zip.CreateEntry("blank.png", CompressionLevel.NoCompression).Open()) s.Write(new byte[1 << 20]);
+        }
         return ms.ToArray();
     }
 }

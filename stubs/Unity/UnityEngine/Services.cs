@@ -224,7 +224,7 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
-        /// <summary>Host name → "host:port" it is served at here (the stand-in setting for fixed hosts in the code).</summary>
+        /// <summary>Host name → "http://host:port" it is served at here (the stand-in setting for fixed hosts in the code: the stand-in servers speak plain HTTP on this machine).</summary>
         public static readonly Dictionary<string, string> UrlMap = new Dictionary<string, string>();
         volatile bool done;
         public string url { get; }
@@ -239,7 +239,7 @@ namespace UnityEngine
         {
             this.url = url;
             var uri = new Uri(url);
-            string target = UrlMap.TryGetValue(uri.Host, out var mapped) ? uri.Scheme + "://" + mapped + uri.PathAndQuery : url;
+            string target = UrlMap.TryGetValue(uri.Host, out var mapped) ? mapped + uri.PathAndQuery : url;
             Task.Run(async () =>
             {
                 try
