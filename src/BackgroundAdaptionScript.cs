@@ -20,7 +20,7 @@ public class BackgroundAdaptionScript : MonoBehaviour {
 		float num5 = 1;
 		if(screenFactor - factor >= 0.01f) {// 比较矮的手机适配（手机缩放比例大进入这里，变化会增大屏幕宽度）
 			Debug.Log("!!!!!!!");
-			num5 = temp.orthographicSize * 2 / Screen.height / Screen.width / Screen.width;
+			num5 = temp.orthographicSize * 2 / Screen.height * screenFactor / factor;
 		}
 		else {
 			num5 = temp.orthographicSize * 2 / Screen.height;

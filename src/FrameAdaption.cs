@@ -26,6 +26,8 @@ public class FrameAdaption : MonoBehaviour {
 				Debug.Log("delta: " + delta);
 				background.transform.localScale = new Vector3(tempEdge.x, tempEdge.y * (delta + 1), tempEdge.z);
 				bottom.transform.localScale = background.transform.localScale;
+				scaleAdaption.backgroundScale = background.transform.localScale.y;
+				scaleAdaption.isStarted = true;
 			}
 		}
 	}

@@ -20,19 +20,19 @@ public class PinchAndDrag : MonoBehaviour
     private Vector3 startVector = new Vector3(0, 0, -10);
 
     //设置放大显示的最大size
-    private float maxSize = Screen.height / 2;
+    private float maxSize;
 
     //放大的size不系
-    private float _maxSize = Screen.height * 3 / 4;
+    private float _maxSize;
 
     //缩小的size系
-    private float minSize = Screen.height / 4;
+    private float minSize;
 
     //缩小的最小的size
-    private float _minSize = Screen.height / 8;
+    private float _minSize;
 
     //缩小时变换速度的size
-    private float criticalSize = Screen.height * 0.375f;
+    private float criticalSize;
 
     //拖动的速度
     private Vector2 speedVector = Vector2.zero;
@@ -52,6 +52,11 @@ public class PinchAndDrag : MonoBehaviour
     void Start()
     {
         Time.timeScale = 1;
+        maxSize = Screen.height / 2;
+        _maxSize = Screen.height * 3 / 4;
+        minSize = Screen.height / 4;
+        _minSize = Screen.height / 8;
+        criticalSize = Screen.height * 0.375f;
     }
 
     void Update()

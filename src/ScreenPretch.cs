@@ -9,11 +9,12 @@ public class ScreenPretch : MonoBehaviour
     public int height;
     public int width;
 
-    private float screenRatio = (float)Screen.width / (float)Screen.height;
+    private float screenRatio;
 
     // Use this for initialization
     void Start()
     {
+        screenRatio = (float)Screen.width / (float)Screen.height;
         Camera camera = cameraObject.GetComponent<Camera>();
         float ratio = (float)width / (float) height;
         float scale = 1F;

@@ -63,6 +63,12 @@ public class MainSceneTests
         Runner.Wait(2);
         Assert.True(map.position.y < y - 1500);
         Assert.True(Shown("Chapter12"));
+
+        Screen.height = 1280; // a taller phone: the background fills its width as on the reference 1.775 screen
+        try { Runner.Exec("scene mainScene"); }
+        finally { Screen.height = 960; }
+        float size = Runner.Named("UIRoot/LevelChooseMap").GetComponent<Camera>().orthographicSize;
+        Assert.Equal(size * 2 / 640 / 1.775f, Runner.Named("UIRoot/LevelChooseMap/Background").transform.localScale.x, 4);
     }
 
     [Fact]
