@@ -20,14 +20,14 @@ public class DateUtil
         TimeSpan ts;
         if (a > b)
         {
-            ts = a - b;
+            ts = a.Date - b.Date;
         }
         else
         {
-            ts = b - a;
+            ts = b.Date - a.Date;
         }
         double dayTotalDay = ts.TotalDays;
-        int dayOfWeek = Convert.ToInt32(b.DayOfWeek);
+        int dayOfWeek = Convert.ToInt32((a > b ? a : b).DayOfWeek);
         if (dayTotalDay >= 7 || dayTotalDay > dayOfWeek)
         {
             return false;

@@ -30,9 +30,9 @@ public class FileTool
                 while (true)
                 {
                     line = sr.ReadLine();
-                    if (line != null && !"".Equals(line))
+                    if (line != null)
                     {
-                        contentStr += line; 
+                        contentStr += line + (sr.Peek() >= 0 ? "\n" : ""); 
                     }
                     else
                     {

@@ -27,16 +27,18 @@ public class CallTests
         Assert.True(DateUtil.isSameWeek(new DateTime(2026, 12, 14), new DateTime(2026, 12, 16)));
         Assert.False(DateUtil.isSameWeek(new DateTime(2026, 12, 11), new DateTime(2026, 12, 14)));
         Assert.False(DateUtil.isSameWeek(new DateTime(2026, 12, 1), new DateTime(2026, 12, 12)));
+        Assert.False(DateUtil.isSameWeek(new DateTime(2026, 12, 21), new DateTime(2026, 12, 19))); // Monday after a Saturday
+        Assert.True(DateUtil.isSameWeek(new DateTime(2026, 12, 13, 1, 0, 0), new DateTime(2026, 12, 14, 23, 0, 0)));
     }
 
     [Fact]
-    public void TextFileWriteThenReadStopsAtBlankLine()
+    public void TextFileWriteThenRead()
     {
         string dir = NewDir();
         Directory.CreateDirectory(dir);
         string file = Path.Combine(dir, "t.txt");
         FileTool.WriteTXTFile(file, "第一行\nsecond\n\nafter");
-        Assert.Equal("第一行second", FileTool.ReadTXTFile(file));
+        Assert.Equal("第一行\nsecond\n\nafter", FileTool.ReadTXTFile(file));
         Assert.Null(FileTool.ReadTXTFile(file + ".missing"));
     }
 
