@@ -28,7 +28,7 @@ public class TimeAddBonus : MonoBehaviour
 
     public void OnCollected()
     {
-        gameObject.tag = "";
+        gameObject.tag = "Untagged";
         par.Stop();
         par.Clear();
         GameStateController.Instance.AddTime(myAddTime);

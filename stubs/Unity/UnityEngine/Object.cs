@@ -59,7 +59,9 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfFlag = true, persistent, inScene = true;
         public Transform transform { get; }
-        public string tag { get; set; } = "Untagged";
+        string tagName = "Untagged";
+        /// <summary>As in Unity, only a tag defined in the project is taken: an empty one throws.</summary>
+        public string tag { get => tagName; set => tagName = string.IsNullOrEmpty(value) ? throw new ArgumentException("Tag: " + value + " is not defined.") : value; }
         public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
