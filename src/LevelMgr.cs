@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 public class LevelMgr : Singleton<LevelMgr> {
     public string LevelToLoad = "1";
@@ -88,7 +89,7 @@ public class LevelMgr : Singleton<LevelMgr> {
         List<Vector3> list = new List<Vector3>();
         while ((s = sr.ReadLine()) != null) {
             string[] v3S = s.Split(new char[] { ',' });
-            list.Add(new Vector3(float.Parse(v3S[0]), float.Parse(v3S[1]), float.Parse(v3S[2])));
+            list.Add(new Vector3(float.Parse(v3S[0], CultureInfo.InvariantCulture), float.Parse(v3S[1], CultureInfo.InvariantCulture), float.Parse(v3S[2], CultureInfo.InvariantCulture)));
         }
         mPathArray = new Vector3[list.Count];
         for (int i = 0; i < list.Count; i++) {
@@ -122,7 +123,7 @@ public class LevelMgr : Singleton<LevelMgr> {
         List<Vector3> list = new List<Vector3>();
         while ((s = sr.ReadLine()) != null) {
             string[] v3S = s.Split(new char[] { ',' });
-            list.Add(new Vector3(float.Parse(v3S[0]), float.Parse(v3S[1]), float.Parse(v3S[2])));
+            list.Add(new Vector3(float.Parse(v3S[0], CultureInfo.InvariantCulture), float.Parse(v3S[1], CultureInfo.InvariantCulture), float.Parse(v3S[2], CultureInfo.InvariantCulture)));
         }
         mPathArrayRing = new Vector3[list.Count];
         for (int i = 0; i < list.Count; i++) {
@@ -162,7 +163,7 @@ public class LevelMgr : Singleton<LevelMgr> {
         Debug.Log(Application.persistentDataPath);
         for (int i = 0; i < c.Count; i++) {
             mPathArray[i] = c[i];
-            CreateFile(Application.persistentDataPath, "path" + MapMaker.LevelToMake + ".txt", mPathArray[i].ToString().Trim(new char[] { '(', ')' }));
+            CreateFile(Application.persistentDataPath, "path" + MapMaker.LevelToMake + ".txt", string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", mPathArray[i].x, mPathArray[i].y, mPathArray[i].z));
 
         }
     }

@@ -72,6 +72,17 @@ public class CallTests
         Assert.True(points.Length > 90);
         for (int i = 1; i < points.Length; i++)
             Assert.InRange(Math.Sqrt(Math.Pow(points[i][0] - points[i - 1][0], 2) + Math.Pow(points[i][1] - points[i - 1][1], 2)), 0.9, 1.1);
+        // Put among the game's paths, the file reads back the same on a phone whose locale writes 0,5.
+        string shipped = Path.Combine(Resources.Root, "GamePath", "path77.txt");
+        File.Copy(Path.Combine(dir, "path77.txt"), shipped, true);
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            LevelMgr.Instance.LoadCommonFile("path77");
+        }
+        finally { CultureInfo.CurrentCulture = culture; File.Delete(shipped); }
+        for (int i = 0; i < points.Length; i++) Assert.Equal(new Vector3(points[i][0], points[i][1], points[i][2]), LevelMgr.Instance.GetPosByStep(i));
     }
 
     [Fact]
