@@ -145,6 +145,7 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 		if(SpecialTutorial.IsSpecialTutorial) {
 			if( SpecialTutorial.Step > 6) return;
 			Vector3 po = e.Position - new Vector2(Screen.width / 2f, Screen.height / 2f);
+			po *= BackgroundHeightAdaption.CameraHeight * 2 / Screen.height;
 			Vector3 tarPos;
 			if(SpecialTutorial.Step == 4) tarPos = LevelMgr.Instance.GetPosByStep(MonsterListMgr.Instance.GetMyList()[4].GetStep());
 			else tarPos = LevelMgr.Instance.GetPosByStep(MonsterListMgr.Instance.GetMyList()[10].GetStep() - 25);
@@ -270,7 +271,7 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 		SoundMgr.Instance.PlaySound("bomb");
 		for(int i = 0; i < 12; i++) {
 			Transform tar = PoolManager.Pools["BulletPool"].Spawn(bulletPerfab.transform, transform.position, Quaternion.identity);
-			Vector3 tarPos = new Vector3(Mathf.Sin(i * 15 * Mathf.Deg2Rad), Mathf.Cos(i * 15 * Mathf.Deg2Rad), 0);
+			Vector3 tarPos = new Vector3(Mathf.Sin(i * 30 * Mathf.Deg2Rad), Mathf.Cos(i * 30 * Mathf.Deg2Rad), 0);
 			tarPos.Normalize();
 			tar.GetComponent<FireBullet>().SetUp(1000, tarPos);
 		}

@@ -290,6 +290,20 @@ public class PlayTests
         Assert.Equal(0, Time.timeScale);
     }
 
+    /// <summary>The fire blast (the bomb item) fires its 12 bullets all around the cannon.</summary>
+    [Fact]
+    public void FireBlast_BulletsFlyAllAround()
+    {
+        Play(8);
+        Runner.Exec("tap Skill1/buttonObj");
+        Runner.Wait(0.6f);
+        Vector3 c = ShootPoint.Instance.transform.position;
+        var dirs = UnityEngine.Object.FindObjectsOfType(typeof(FireBullet)).Select(b => ((FireBullet)b).transform.position - c).ToList();
+        Assert.Equal(12, dirs.Count);
+        Assert.Equal(5, dirs.Count(d => d.x < -1));
+        Assert.Equal(5, dirs.Count(d => d.x > 1));
+    }
+
     [Fact]
     public void ItemSkillEffects_SkillFull_BombChange_BallBack_AddTime()
     {
