@@ -278,7 +278,7 @@ public class InGameUI : Singleton<InGameUI>
             
         }
 
-        if (Input.GetKeyDown("t")) {
+        if (Player.Instance.testMode && Input.GetKeyDown("t")) {
             GameStateController.Instance.AddTime(-10f);
         }
 

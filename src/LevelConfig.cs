@@ -193,7 +193,7 @@ public class LevelConfig : MonoBehaviour
         {
             for (int i = 0; i < stageDataStrs.Length - 1; i = i + 2)
             {
-                showText = stageDataStrs[i] + "\n\n" + stageDataStrs[i + 1];
+                showText += (i > 0 ? "\n\n" : "") + stageDataStrs[i] + "\n\n" + stageDataStrs[i + 1];
             }
         }
         else

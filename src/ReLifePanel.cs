@@ -142,6 +142,8 @@ public class ReLifePanel : MonoBehaviour
     {
         if (isGameOver || shouldWait)
         {
+            // While a purchase is pending the bar stands still, so the wait is not counted.
+            if (shouldWait) startTime = Time.realtimeSinceStartup - (1 - timerBar.fillAmount) * RelifeTime;
             return;
         }
 

@@ -89,7 +89,7 @@ public class VictoryController : SingletonDestroyable<VictoryController>
         }
         if (MonsterCreator.Instance.Stage.HasCondition(CONDITIONKIND.SCORE))
         {
-            if (score > tarScore)
+            if (score >= tarScore)
             {
                 MonsterListMgr.Instance.OnGameWin();
             }

@@ -174,7 +174,9 @@ public class EndTests
         PlayTests.Play(9);
         P.GetPlayerDao().BuyGoods(P, ResourcesMgr.Instance.GetGoods(33));
         Assert.Equal(((int)GameStateController.Instance.GetLeftTime()).ToString(), Text("timeText"));
-        for (int i = 0; i < 6; i++) Runner.Exec("key t"); // each takes 10 s off the clock
+        P.testMode = true; // the editor's key t takes 10 s off the clock each time
+        for (int i = 0; i < 6; i++) Runner.Exec("key t");
+        P.testMode = false;
         Runner.Wait(1);
         Assert.Equal("0", Text("timeText"));
         Assert.Equal("4", Sprite("timeBonusSpr"));
@@ -199,7 +201,9 @@ public class EndTests
         // The first wave cleared: its separator leaves the chain and its time bonus flies to the clock (+5 s).
         Assert.True(GameStateController.Instance.GetLeftTime() > left - 5 + 4);
         Assert.True(ScoreMgr.Instance.GetScore() >= 10000);
+        P.testMode = true;
         for (int i = 0; i < 7; i++) Runner.Exec("key t");
+        P.testMode = false;
         See(() => Shown("winPanel"));
         Assert.Equal(9, P.MaxStageId);
     }
