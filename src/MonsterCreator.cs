@@ -98,7 +98,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
             int curLen = randList.Count;
             while (curLen > 0)
             {
-                int nRand = UnityEngine.Random.Range(0, curLen - 1);
+                int nRand = UnityEngine.Random.Range(0, curLen);
                 foreach (TmpMonsterInfo info in infoListArr[randList[nRand]])
                 {
                     monsterInfoList.Add(info);
@@ -161,7 +161,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 			}
 			else
 			{
-				if (step < prob)
+				if (step < prob || remainCount == 1)
 				{
 					sequence = sequence + sequence[sequence.Length - 1];
 					if (incidence < 3)
@@ -578,13 +578,13 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 	
 	public void BackCursor()
 	{
+		if (nCursor > 0)
+			nCursor--;
 		TmpMonsterInfo monsterInfo = monsterInfoList[nCursor];
 		if (monsterInfoList[nCursor].Kind == 0)
 		{
 			nWave--;
 		}
-		if (nCursor > 0)
-			nCursor--;
 	}
 	
 	public int GetTotalCount()
