@@ -73,7 +73,7 @@ public class Wave  {
 		int time = 0;
 		foreach (AppearTime appTime in appearTimeList) {
 			time+=appTime.AppearProb;
-			if(appearNum <=time){
+			if(appearNum < time){
 				return appTime.Time;
 			}
 		}
@@ -150,7 +150,7 @@ public class Wave  {
 		int b = 0;
 		foreach (BuffAppearProb buffAppProb in buffAppearProbList) {
 			b += buffAppProb.AppearProb;
-			if(a <=b){
+			if(a < b){
 				return buffAppProb.Prob;
 			}
 		}
@@ -163,7 +163,7 @@ public class Wave  {
 		int b = 0;
 		foreach (BuffProb buffProb in buffProbList) {
 			b += buffProb.Prob;
-			if(a <=b){
+			if(a < b){
 				return buffProb.BuffId;
 			}
 		}
@@ -178,7 +178,7 @@ public class Wave  {
 		int sum =0;
 		foreach (BuffAppearProb num in buffAppearProbList) {
 			sum +=num.AppearProb;
-			if(appearNum <=sum){
+			if(appearNum < sum){
 				int randomNumOfPerBuff =0;
 				if(num.EndScope!=num.StartScope){
 					randomNumOfPerBuff = random.Next(num.EndScope-num.StartScope);
@@ -196,7 +196,7 @@ public class Wave  {
 		int sum =0;
 		foreach (SameProb same in sameProbList) {
 			sum+= same.AppearProb;
-			if(appearNum <= sum){
+			if(appearNum < sum){
 				return same;
 			}
 		}
@@ -228,7 +228,7 @@ public class Wave  {
 		int sum =0;
 		foreach (SkillProb num in skillProbList) {
 			sum +=num.AppearProb;
-			if(appearNum <=sum){
+			if(appearNum < sum){
 				int randomNumOfPerBuff =0;
 				if(num.EndScope!=num.StartScope){
 					randomNumOfPerBuff = random.Next(num.EndScope-num.StartScope);
