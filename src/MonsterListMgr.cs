@@ -660,9 +660,9 @@ private void LinkEffect(int _index, int _effectKind = 0, int _numEffect = 5) {
                 lastRightE = myList[_changeIndexE - j].GetKind();
                 elcListR.Add(myList[_changeIndexE - j]);
             }
-            ClearElcListL();
-            ClearElcListR();
         }
+        ClearElcListL();
+        ClearElcListR();
     }
     private void ClearElcListL() {
         if (elcListL.Count > 0) {
@@ -1571,7 +1571,9 @@ private bool CanAddMonster(int pathId = 0) {
                 backingList[0].AddStep(-UtilAlgorithm.GetDeltaTime() * GetSC("back").GetSpeed() * stepSpeed);
                 if (LevelConfig.DoublePath) {
                     try {
-                        backingList[endOfList0].AddStep(-UtilAlgorithm.GetDeltaTime() * GetSC("back").GetSpeed() * stepSpeed);
+                        if (backingList.IndexOf(myList[endOfList0]) > 0) {
+                            myList[endOfList0].AddStep(-UtilAlgorithm.GetDeltaTime() * GetSC("back").GetSpeed() * stepSpeed);
+                        }
                     } catch {
                     }
                 }
