@@ -144,6 +144,25 @@ public class BossTests
         Assert.InRange(Front(1) - front, 20, 40);
     }
 
+    /// <summary>On the first path 4 [1 1] 2 [3 3] 2 4: the 2 cut off by the first clear is pulled back by the second,
+    /// the birds behind back off; the second chain backs off whole, without a gap.</summary>
+    [Fact]
+    public void DoublePath_ABackOnTheFirstPath_TheSecondChainStaysClosed()
+    {
+        PlayTests.Play(12);
+        Runner.Wait(1.5f);
+        PlayTests.Hold(1);
+        PlayTests.Kinds(0, 4, 1, 1, 2, 3, 3, 2, 4);
+        Monster three = Birds[4];
+        PlayTests.Shoot(Birds[1].transform.position);
+        Runner.Wait(1);
+        ShootPoint.Instance.SetNowKind(3);
+        PlayTests.Shoot(three.transform.position);
+        Runner.Wait(1);
+        var chain = Birds.Where(b => b.PathId == 1).ToList();
+        for (int i = 1; i < chain.Count; i++) Assert.Equal(50, chain[i - 1].GetStep() - chain[i].GetStep(), 1);
+    }
+
     static string Kinds() => string.Join("", Birds.Select(b => b.GetKind()));
     static GameState State => GameStateController.Instance.GetGameState();
 

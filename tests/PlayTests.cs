@@ -105,6 +105,26 @@ public class PlayTests
         Assert.True(Runner.Named("ScoreBar/mySlider").GetComponent<UISlider>().value > 0);
     }
 
+    /// <summary>A wave of one kind draws that kind; the creator put back after a wave's end or its last bird.</summary>
+    [Fact]
+    public void Waves_OneKindWave_CursorPutBack()
+    {
+        Play(8);
+        var creator = MonsterCreator.Instance;
+        Wave wave = creator.Stage.GetWaveList()[0];
+        var kinds = wave.ElementList;
+        wave.ElementList = new List<string> { "2" };
+        try { Assert.All(creator.GenerateWaveElement(creator.Stage, wave.Id).SkipLast(1), i => Assert.Equal(2, i.Kind)); }
+        finally { wave.ElementList = kinds; }
+        int n = creator.GetWaveIndex();
+        while (creator.Next().GetKind() != 0) { }
+        creator.BackCursor();
+        Assert.Equal(n, creator.GetWaveIndex());
+        while (creator.Next() != null) { }
+        creator.BackCursor();
+        Assert.Equal(0, creator.Next().GetKind());
+    }
+
     /// <summary>The chain held still (as the tutorials hold it) with the ball loaded, so a shot hits where it is aimed.</summary>
     internal static int Hold(int kind)
     {
@@ -221,6 +241,35 @@ public class PlayTests
         Runner.Wait(1);
         Assert.Equal(count, Birds.Count);
         Assert.False(ball.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SpecialBirds_TwoShieldsClosedOnByACombo_BothBreak()
+    {
+        Play(8);
+        int t = Hold(3);
+        // front ... 1 2 2 [3 3] 2 1 ... back: the shielded pair is pulled back onto the 2 behind.
+        Kinds(t - 3, 1, 2, 2, 3, 3, 2, 1);
+        var shields = Birds.GetRange(t - 2, 2);
+        shields.ForEach(b => b.SetSpecial(SpecialState.SHEILD));
+        Shoot(Birds[t].transform.position);
+        Runner.Wait(2);
+        Assert.All(shields, b => { Assert.Contains(b, Birds); Assert.Equal(SpecialState.NULL, b.Special); });
+    }
+
+    [Fact]
+    public void Lightning_OnTheOnlyBirdLeft_ClearsIt()
+    {
+        Play(8);
+        Hold(2);
+        while (MonsterCreator.Instance.Next() is Monster m) m.SelfDespawn();
+        Chain.ClearBack(Birds.Count - 1);
+        See(() => Birds.Count == 1);
+        Monster last = Birds[0];
+        SkillBonusMgr.Instance.CastSkill(Skill.ERASE, last.transform.position, 1);
+        Shoot(last.transform.position);
+        Runner.Wait(1);
+        Assert.DoesNotContain(last, Birds);
     }
 
     [Fact]
