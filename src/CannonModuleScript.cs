@@ -60,9 +60,11 @@ public class CannonModuleScript : BaseModuleScript {
 		initPosition = this.transform.localPosition;
 		List<Cannon> cannonList = ResourcesMgr.Instance.CannonList;
 		Player player = Player.Instance;
+		// 当前飞船 (0 即 1 号) 先记下: 下面 RightButton 刷新时会把看到的已有飞船设为当前飞船
+		int curCannonId = player.CurCannonId == 0 ? 1 : player.CurCannonId;
 		foreach (Cannon c in cannonList) {
 			this.choiceCannon = c;
-			if (player.CurCannonId == c.Id) {
+			if (curCannonId == c.Id) {
 				PlayerCannon pc = player.GetCurPlayerCannon ();
 				cannonInfo.Refresh(c);
 				buyButton.Refresh(c, pc);
@@ -88,6 +90,7 @@ public class CannonModuleScript : BaseModuleScript {
 	}
 	
 	void OnDestroy () {
+		Messenger.RemoveListener ("RefreshCannonModule", new Callback (RefreshCannonModule));
 	}
 
 	

@@ -120,6 +120,21 @@ public class CannonTests : IDisposable
     }
 
     [Fact]
+    public void J15_CannonModule_OpensOnTheEquippedCannon_PastOwnedOnes()
+    {
+        Enter(() => Earn(13000));
+        OpenRoleShop();
+        Runner.Exec("tap 320 480");
+        Runner.Exec("tap 320 230");
+        Runner.Exec("tap " + Role + "Close");
+        Runner.Wait(0.5f);
+        Runner.Exec("tap HouseButton");
+        See(() => Application.loadedLevelName == "CannonListSence");
+        Runner.Frame();
+        Assert.Equal("冰霜号 3", CannonName + " " + P.CurCannonId);
+    }
+
+    [Fact]
     public void J15_CannonModule_Refused_ServerMessageThenGoldList()
     {
         Enter();
