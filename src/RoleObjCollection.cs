@@ -1,7 +1,8 @@
 /*
  * Manages one page of three cannon cards in the role shop. Refresh fills the cards for a page
  * number from the cannon list by order. Show and Hide slide the cards in from the left or out to
- * it, one after another, using timed Invoke calls that share invokeIndex. Hide ends by
+ * it, one after another, using timed Invoke calls that share invokeIndex; each cancels the
+ * other's pending calls. Show brings back only the cards Refresh filled. Hide ends by
  * deactivating the whole RoleShop.
  */
 using UnityEngine;
@@ -14,6 +15,7 @@ public class RoleObjCollection:MonoBehaviour {
     private int id;
     private RoleShop roleShop;
     private int invokeIndex;
+    private bool[] isFilled;
 
     void Start () {
 	    if (!isInit)
@@ -52,6 +54,7 @@ public class RoleObjCollection:MonoBehaviour {
 	    }
 	    int totalCount = ResourcesMgr.Instance.ShowCannonList.Count;
 	    int count = 0;
+	    isFilled = new bool[3];
 	    // Page id covers cannon orders id*3+1 to id*3+3, e.g. page 1 shows orders 4, 5 and 6 in
 	    // slots 0, 1 and 2; the loop stops at the end of the list.
 	    for (int i = id * 3, j = 0; i < totalCount && j < 3; i++ , j++)
@@ -68,12 +71,14 @@ public class RoleObjCollection:MonoBehaviour {
 	        if (cannon == null)
 	        {
 	            roleObjs[i % 3].gameObject.SetActive(false);
+	            count ++;
 	            continue;
 	        }
 	        roleObjs[i % 3].Refresh(cannon);
+	        isFilled[i % 3] = true;
 	        count ++;
 	    }
-	    // When fewer than three cards were filled, the slots from count up to 2 are hidden.
+	    // When the list ends before the third slot, the slots from count up to 2 are hidden.
 	    if (count < 3)
 	    {
 	        for (int i = 2; i >= count; i--)
@@ -106,6 +111,7 @@ public class RoleObjCollection:MonoBehaviour {
             roleObjs[i].gameObject.SetActive(false);
         }
 
+        CancelInvoke();
         invokeIndex = 0;
         // The three calls fire 0.06 s apart, and each one reveals the next slot through
         // invokeIndex.
@@ -116,6 +122,7 @@ public class RoleObjCollection:MonoBehaviour {
 
     public void Hide()
     {
+        CancelInvoke();
         invokeIndex = 0;
         // The first card leaves at once and the other two follow 0.05 s apart; the shop is turned
         // off at 0.2 s, after the 0.1 s tweens have ended.
@@ -127,7 +134,7 @@ public class RoleObjCollection:MonoBehaviour {
 
     private void ShowRole()
     {
-        roleObjs[invokeIndex].gameObject.SetActive(true);
+        roleObjs[invokeIndex].gameObject.SetActive(isFilled[invokeIndex]);
 
         RoleObj roleObj = roleObjs[invokeIndex % roleObjs.Length];
         Vector3 pos = roleObj.transform.localPosition;

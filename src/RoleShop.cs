@@ -142,6 +142,7 @@ public class RoleShop : BaseDialog
         if (!isInit)
         {
             Start();
+            gameObject.SetActive(true);
         }
         if (roleObjCollections.Length > 1)
         {
@@ -171,7 +172,7 @@ public class RoleShop : BaseDialog
 
     public RoleObj GetRoleObject(int index)
     {
-        return roleObjCollections[(index - 1)/3 % 2].GetRoleObj((index - 1)%3);
+        return roleObjCollections[(index - 1)/3].GetRoleObj((index - 1)%3);
     }
 
     public void Refresh()
@@ -271,7 +272,7 @@ public class RoleShop : BaseDialog
                 {
                     roleObjCollection.GetRoleObj(0).Select();
                 }
-                else if (yy < height / 2 && yy > -height / 2)
+                else if (yy <= height / 2 && yy > -height / 2)
                 {
                     roleObjCollection.GetRoleObj(1).Select();
                 }
