@@ -22,6 +22,10 @@ public class BagMgr : BaseDialog {
         foreach (KeyValuePair<int, PlayerItem> d in playerItemDic) {
             playerItemList.Add(d.Value);
         }
+        // 背包只有 16 格, 道具超过 16 种时显示前 16 种
+        if (playerItemList.Count > 16) {
+            playerItemList.RemoveRange(16, playerItemList.Count - 16);
+        }
         if (playerItemList.Count <= 16) {
             for (int i = 0; i < playerItemList.Count; i++) {
                 allPlayerItemList.Add(playerItemList[i]);
