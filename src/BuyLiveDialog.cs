@@ -13,6 +13,7 @@ public class BuyLiveDialog : BaseDialog {
 			price = (int)goods.Price;
 			
 			priceLabel = transform.Find("Body/Button/PriceLabel").GetComponent<UILabel>();
+			priceLabel.text = "￥" + price;
 			
 			Body = transform.Find("Body").gameObject;
 			CloseButton = transform.Find("CloseButton").gameObject;
