@@ -22,10 +22,6 @@ public class BagMgr : BaseDialog {
         foreach (KeyValuePair<int, PlayerItem> d in playerItemDic) {
             playerItemList.Add(d.Value);
         }
-        // 背包只有 16 格, 道具超过 16 种时显示前 16 种
-        if (playerItemList.Count > 16) {
-            playerItemList.RemoveRange(16, playerItemList.Count - 16);
-        }
         if (playerItemList.Count <= 16) {
             for (int i = 0; i < playerItemList.Count; i++) {
                 allPlayerItemList.Add(playerItemList[i]);
@@ -33,6 +29,9 @@ public class BagMgr : BaseDialog {
             for (int i = playerItemList.Count; i < 16; i++) {
                 allPlayerItemList.Add(null);
             }
+        } else {
+            // 背包只有 16 格, 道具超过 16 种时显示前 16 种
+            allPlayerItemList.AddRange(playerItemList.GetRange(0, 16));
         }
 
         foreach (PlayerItem playerItem in allPlayerItemList) {
