@@ -4,10 +4,10 @@ public class BackgroundAdaption : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		UIWidget tempScale = gameObject.GetComponent<UIWidget>();
+		UIWidget widget = gameObject.GetComponent<UIWidget>();
 		Vector3 scale = PanelAdaptionScript.GetLocalScale();
-		tempScale.width = (int)(tempScale.width / scale.x);
-		tempScale.height = (int)(tempScale.height / scale.y);
+		widget.width = (int)(widget.width / scale.x);
+		widget.height = (int)(widget.height / scale.y);
 	}
 	
 	// Update is called once per frame

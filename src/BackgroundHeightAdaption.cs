@@ -8,12 +8,10 @@ public class BackgroundHeightAdaption : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		float size = 1;
-		
-		float screenFactor = (float)Screen.width/(float)Screen.height; 
+		float screenFactor = (float)Screen.width/Screen.height; 
 		camera.orthographicSize = 568;
 			
-		size = 1.775f * screenFactor;
+		float size = 1.775f * screenFactor;
 		
 		CameraHeight = camera.orthographicSize;
 		//负责每个背景图

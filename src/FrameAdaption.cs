@@ -13,8 +13,8 @@ public class FrameAdaption : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		transform.localScale = PanelAdaptionScript.GetLocalScale();
-		float factor = (float)Screen.height / (float)Screen.width;
-		if(factor - (float)1.5 >= 0.01) {
+		float factor = (float)Screen.height / Screen.width;
+		if(factor - 1.5f >= 0.01) {
 			Vector3 tempEdge = background.transform.localScale;
 			Vector3 tempBottom = bottom.transform.localScale;
 			if(scaleAdaption.isStarted) {

@@ -42,10 +42,9 @@ public class PinchAndDrag : MonoBehaviour
     {
         get
         {
-            float a = (float)Screen.width / (float)Screen.height;
+            float aspect = (float)Screen.width / Screen.height;
             float shake = 1 - camera.orthographicSize / maxSize;
-            Vector2 limitVector = new Vector2(Screen.height / 2f * a * shake, Screen.height / 2f * shake);
-            return limitVector;
+            return new Vector2(Screen.height / 2f * aspect * shake, Screen.height / 2f * shake);
         }
     }
 

@@ -14,11 +14,9 @@ public class ScreenPretch : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        screenRatio = (float)Screen.width / (float)Screen.height;
+        screenRatio = (float)Screen.width / Screen.height;
         Camera camera = cameraObject.GetComponent<Camera>();
-        float ratio = (float)width / (float) height;
-        float scale = 1F;
-        scale = (float)Screen.height / (float)height;
+        float scale = (float)Screen.height / height;
         camera.orthographic = true;
         camera.orthographicSize = Screen.height / 2;
         scaleObject.transform.localScale = new Vector3(scale,scale,1F);
