@@ -34,7 +34,7 @@ public class AndroidUtil
         }
     }
     //gif转png
-    public static void GiftConvertPng(string filePath)
+    public static void GifConvertPng(string filePath)
     {
         try
         {

@@ -227,8 +227,7 @@ public class CompareVersion : MonoBehaviour
     //初始化版本参数
     private static void InitVersion()
     {
-        string[] temp = null;
-        temp = GetLoaclVersion().Split(',');
+        string[] temp = GetLoaclVersion().Split(',');
         localResourceVersion = temp[0];
         localProgramVersion = temp[1];
         currentProgramVersion = temp[1];

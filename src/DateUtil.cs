@@ -8,11 +8,8 @@ public class DateUtil
 	{
 		DateTime timeStart = new DateTime(1970, 1, 1);  
 		
-		long l = timeStart.Ticks;
-		long lTime = l + (milliseconds + 28800000) * 10000;
-		
-		DateTime toNow = new DateTime(lTime);
-		return toNow;
+		long ticks = timeStart.Ticks + (milliseconds + 28800000) * 10000;
+		return new DateTime(ticks);
 	}
 
     public static bool isSameWeek(DateTime a, DateTime b)
@@ -26,9 +23,9 @@ public class DateUtil
         {
             ts = b.Date - a.Date;
         }
-        double dayTotalDay = ts.TotalDays;
+        double totalDays = ts.TotalDays;
         int dayOfWeek = Convert.ToInt32((a > b ? a : b).DayOfWeek);
-        if (dayTotalDay >= 7 || dayTotalDay > dayOfWeek)
+        if (totalDays >= 7 || totalDays > dayOfWeek)
         {
             return false;
         }

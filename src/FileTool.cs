@@ -9,7 +9,7 @@ public class FileTool
     public static void GifConvertPNG(string filePath)
     {
         //升级安卓用
-        AndroidUtil.GiftConvertPng(filePath);
+        AndroidUtil.GifConvertPng(filePath);
     }
     //文本读取
     public static string ReadTXTFile(string filePath)

@@ -17,7 +17,7 @@ public class SingletonDestroyable<T> : MonoBehaviour where T : SingletonDestroya
 					{
 						_mInstance = ts[0]; 
 						_mInstance.gameObject.name = typeof(T).Name;
-						return (SingletonDestroyable<T>)_mInstance; 
+						return _mInstance; 
 					}
 
 					Debug.LogError("You have more than one " + typeof(T).Name + " in the scene. You only need 1, it's a singleton!");
@@ -30,7 +30,7 @@ public class SingletonDestroyable<T> : MonoBehaviour where T : SingletonDestroya
                 _mInstance = go.GetComponent<T>();
 			}
 
-			return (SingletonDestroyable<T>)_mInstance;
+			return _mInstance;
 		}
 
         set { _mInstance = value as T; }

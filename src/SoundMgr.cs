@@ -5,7 +5,7 @@ public class SoundMgr : Singleton<SoundMgr>
 {
     public static new SoundMgr Instance
     {
-		get { return (SoundMgr)mInstance; }
+		get { return mInstance; }
 		set { mInstance = value;}
     }
 
