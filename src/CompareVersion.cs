@@ -227,10 +227,10 @@ public class CompareVersion : MonoBehaviour
     //初始化版本参数
     private static void InitVersion()
     {
-        string[] temp = GetLoaclVersion().Split(',');
-        localResourceVersion = temp[0];
-        localProgramVersion = temp[1];
-        currentProgramVersion = temp[1];
+        string[] versions = GetLoaclVersion().Split(',');
+        localResourceVersion = versions[0];
+        localProgramVersion = versions[1];
+        currentProgramVersion = versions[1];
         if (string.IsNullOrEmpty(PlayerPrefs.GetString("ResourceVersion")))
         {
             currentResourceVersion = "resource-version:1.0";
@@ -321,9 +321,9 @@ public class CompareVersion : MonoBehaviour
             curVersionSize = wwwServerResource.size;
             if (wwwServerResource.isDone)
             {
-                string[] temp = serverResourceVersion.Split(':');
-                File.WriteAllBytes(Application.persistentDataPath + "/version" + temp[1] + ".zip", wwwServerResource.bytes);
-                if (!UnPackFiles(Application.persistentDataPath + "/", Application.persistentDataPath + "/" + "version" + temp[1] + ".zip"))
+                string[] versionParts = serverResourceVersion.Split(':');
+                File.WriteAllBytes(Application.persistentDataPath + "/version" + versionParts[1] + ".zip", wwwServerResource.bytes);
+                if (!UnPackFiles(Application.persistentDataPath + "/", Application.persistentDataPath + "/" + "version" + versionParts[1] + ".zip"))
                 {
                     isDownloadFinish = false;
                     dialog.Open("资源文件解压失败,请重新下载游戏", null);

@@ -63,10 +63,10 @@ public class SoundMgr : Singleton<SoundMgr>
     {
         if (!myAudioDic.ContainsKey(name))
         {
-            GameObject musicGameObject;
-            musicGameObject = new GameObject("Audio:" + name);
-            musicGameObject.transform.parent = transform;
-			AudioSource audio = musicGameObject.AddComponent<AudioSource>();
+            GameObject soundGameObject;
+            soundGameObject = new GameObject("Audio:" + name);
+            soundGameObject.transform.parent = transform;
+			AudioSource audio = soundGameObject.AddComponent<AudioSource>();
 			audio.clip = Resources.Load("newSound/" + name) as AudioClip;
 			if(audio.clip != null) myAudioDic.Add(name, audio);
         }
