@@ -23,7 +23,7 @@ public class FileTool
                 myFileStream = new FileStream(filePath,FileMode.Open);
                 sr = new StreamReader(myFileStream);
                 string contentStr = "";
-                string line = "";
+                string line;
 
                 
 

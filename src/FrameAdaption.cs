@@ -15,16 +15,16 @@ public class FrameAdaption : MonoBehaviour {
 		transform.localScale = PanelAdaptionScript.GetLocalScale();
 		float factor = (float)Screen.height / Screen.width;
 		if(factor - 1.5f >= 0.01) {
-			Vector3 tempEdge = background.transform.localScale;
+			Vector3 edgeScale = background.transform.localScale;
 			Vector3 tempBottom = bottom.transform.localScale;
 			if(scaleAdaption.isStarted) {
-				background.transform.localScale = new Vector3(tempEdge.x, scaleAdaption.backgroundScale, tempEdge.z);
+				background.transform.localScale = new Vector3(edgeScale.x, scaleAdaption.backgroundScale, edgeScale.z);
 				bottom.transform.localScale = background.transform.localScale;
 			}
 			else {
 				float delta = GetDelta(scaleAdaption.topAnchor, scaleAdaption.bottomAnchor, 760);
 				Debug.Log("delta: " + delta);
-				background.transform.localScale = new Vector3(tempEdge.x, tempEdge.y * (delta + 1), tempEdge.z);
+				background.transform.localScale = new Vector3(edgeScale.x, edgeScale.y * (delta + 1), edgeScale.z);
 				bottom.transform.localScale = background.transform.localScale;
 				scaleAdaption.backgroundScale = background.transform.localScale.y;
 				scaleAdaption.isStarted = true;

@@ -6,7 +6,7 @@ using PlayerProto;
 using ResponseMsgProto;
 using SocketProto;
 public class LoginServer : MonoBehaviour {
-	private ResponseAuthCmd responseLoginCmd;
+	private ResponseAuthCmd responseAuthCmd;
 	public UIInput input;
 	public BoxCollider boxCollider;
 	public Dialog dialog;
@@ -41,7 +41,7 @@ public class LoginServer : MonoBehaviour {
         boxCollider.gameObject.SetActive(false);
         loginDialog.gameObject.SetActive(false);
         enterButton.gameObject.SetActive(true);
-        responseLoginCmd = null;
+        responseAuthCmd = null;
         LevelMgr.Instance.logoutEnter = true;
         moreGameButton.gameObject.SetActive(false);
         Debug.Log("zuma LoginServer end");
@@ -154,7 +154,7 @@ public class LoginServer : MonoBehaviour {
         };
         processor.succProcess = delegate()
         {
-            if (responseLoginCmd.need_sync)
+            if (responseAuthCmd.need_sync)
             {
                 loginTipDialog.Open("检测到当前机器使用过游客帐号登录，且您QQ帐号未登录过游戏，继续登录会将游客游戏记录同步到您QQ帐号。", delegate()
                 {
@@ -215,52 +215,52 @@ public class LoginServer : MonoBehaviour {
 	private void Auth(){
 		int tryNum = 1;
 		Player player = Player.Instance;
-		if(responseLoginCmd != null && responseLoginCmd.auth_succ){
+		if(responseAuthCmd != null && responseAuthCmd.auth_succ){
 			return ;
 		}
 		if(player.testMode){
-			String tmpId = input.label.text;
-			player.Id = tmpId;
-			player.PlatformId = tmpId;
-			player.Name = tmpId;
+			String accountId = input.label.text;
+			player.Id = accountId;
+			player.PlatformId = accountId;
+			player.Name = accountId;
 			player.AccessToken = "test";
 		}
 		_Auth ();
-		if (responseLoginCmd.need_new_token) {
+		if (responseAuthCmd.need_new_token) {
 			isNeedInvokeLogin = true;
 			return;
 		}
-		while((responseLoginCmd == null || responseLoginCmd.loading) && tryNum <= 10){
-			if(responseLoginCmd == null){
+		while((responseAuthCmd == null || responseAuthCmd.loading) && tryNum <= 10){
+			if(responseAuthCmd == null){
 				continue;
 			}else{
 				Thread.Sleep(1000);
 				_Auth ();
-				if (responseLoginCmd.need_new_token) {
+				if (responseAuthCmd.need_new_token) {
 					isNeedInvokeLogin = true;
 					return;
 				}
 				tryNum ++;
 			}
 		}
-		if(!responseLoginCmd.auth_succ){
+		if(!responseAuthCmd.auth_succ){
 			throw responseException = new ResponseException(2001, string.Empty);
 		}	
 	}
 	
 	private void _Auth(){
 		Player player = Player.Instance;
-		responseLoginCmd = (ResponseAuthCmd)player.GetPlayerDao ().Auth (player);	
-		if (responseLoginCmd.need_new_token) {
+		responseAuthCmd = (ResponseAuthCmd)player.GetPlayerDao ().Auth (player);	
+		if (responseAuthCmd.need_new_token) {
 			return ;
 		}
-		if(responseLoginCmd.auth_succ){
-			player.Auth = responseLoginCmd.auth;
+		if(responseAuthCmd.auth_succ){
+			player.Auth = responseAuthCmd.auth;
 			NetworkCommunicationMgr.INSTANCE.GetNetworkCommunication (SERVER.LoginServer).CloseConnectAndThread ();
-			player.imgserverIp = responseLoginCmd.imgserver_ip;
-			player.imgserverPort = responseLoginCmd.imgserver_port;
-			player.payserverIp = responseLoginCmd.payserver_ip;
-			player.payserverPort = responseLoginCmd.payserver_port;
+			player.imgserverIp = responseAuthCmd.imgserver_ip;
+			player.imgserverPort = responseAuthCmd.imgserver_port;
+			player.payserverIp = responseAuthCmd.payserver_ip;
+			player.payserverPort = responseAuthCmd.payserver_port;
 		}
 	}
 	
@@ -308,7 +308,7 @@ public class LoginServer : MonoBehaviour {
 			processor.dialogCancelProcess ();
 		};
 		processor.threadProcess = delegate() {
-			network.ConnectAndStartThread(responseLoginCmd.gameserver_ip, responseLoginCmd.gameserver_port);
+			network.ConnectAndStartThread(responseAuthCmd.gameserver_ip, responseAuthCmd.gameserver_port);
 		};
 		processor.succProcess = delegate() {
 			ConnectGameServerAndLogin();
@@ -317,7 +317,7 @@ public class LoginServer : MonoBehaviour {
 		return false;
 	}
 	private void succProcess(){
-		if(responseLoginCmd.auth_succ){
+		if(responseAuthCmd.auth_succ){
 			loginDialog.gameObject.SetActive(false);
 			tipLabel.gameObject.SetActive(false);
 			scaleLabel.gameObject.SetActive(true);

@@ -52,9 +52,9 @@ public class SoundMgr : Singleton<SoundMgr>
             GameObject musicGameObject;
             musicGameObject = new GameObject("Audio:" + name);
             musicGameObject.transform.parent = transform;
-			AudioSource audio = musicGameObject.AddComponent<AudioSource>();
-			audio.clip = Resources.Load("newSound/" + name) as AudioClip;
-			if(audio.clip != null) myMusicDic.Add(name, audio);
+			AudioSource source = musicGameObject.AddComponent<AudioSource>();
+			source.clip = Resources.Load("newSound/" + name) as AudioClip;
+			if(source.clip != null) myMusicDic.Add(name, source);
         }
     }
 
@@ -66,9 +66,9 @@ public class SoundMgr : Singleton<SoundMgr>
             GameObject soundGameObject;
             soundGameObject = new GameObject("Audio:" + name);
             soundGameObject.transform.parent = transform;
-			AudioSource audio = soundGameObject.AddComponent<AudioSource>();
-			audio.clip = Resources.Load("newSound/" + name) as AudioClip;
-			if(audio.clip != null) myAudioDic.Add(name, audio);
+			AudioSource source = soundGameObject.AddComponent<AudioSource>();
+			source.clip = Resources.Load("newSound/" + name) as AudioClip;
+			if(source.clip != null) myAudioDic.Add(name, source);
         }
     }
 
