@@ -54,7 +54,7 @@ public class InGameUI : Singleton<InGameUI>
 
     public static InGameUI Instance
     {
-        get { return InGameUI.mInstance as InGameUI; }
+        get { return InGameUI.mInstance; }
         set { InGameUI.mInstance = value; }
     }
 

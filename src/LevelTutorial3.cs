@@ -9,7 +9,7 @@ public class LevelTutorial3 : LevelTutorial {
 	// Use this for initialization
 	void Start ()
 	{
-		if( !Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey( 14 ) )
+		if( !Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey( (int)Skill.ERASE2 ) )
 		{
 			return;
 		}	

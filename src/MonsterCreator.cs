@@ -208,7 +208,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 			
 			int loopCount = Mathf.Max(1, normalInfoList.Count / buffRule.Scope);
 			int remainBuffCount = 0;
-			if (buffRule.BuffId == 6)
+			if (buffRule.BuffId == (int)SpecialState.GOLD)
 			{
 				// 获得当前关卡应该刷出的金矿剩余数量
 				GoldStage goldStage = ResourcesMgr.Instance.GetGoldStage(LevelMgr.Instance.GetCurLevel());
@@ -223,7 +223,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 			}
 
 			Debug.Log("_loopCount: " + loopCount);
-			for (int i = 0; i < loopCount && (buffRule.BuffId != 6 || remainBuffCount > 0); i++)
+			for (int i = 0; i < loopCount && (buffRule.BuffId != (int)SpecialState.GOLD || remainBuffCount > 0); i++)
 			{
 				int appearCount = buffRule.Count;
 				int start = i * buffRule.Scope;
@@ -250,7 +250,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 					if (isModify)
 					{
 						appearCount--;
-						if (buffRule.BuffId == 6)
+						if (buffRule.BuffId == (int)SpecialState.GOLD)
 						{
 							remainBuffCount--;
 							if (remainBuffCount <= 0)
@@ -337,7 +337,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 			if (specialWave.BuffList != null && specialWave.BuffList.Length > 0)
 			{
 				buffid = int.Parse(specialWave.BuffList[j] + string.Empty);
-				if (buffid == 2)
+				if (buffid == (int)SpecialState.EAT)
 				{
 					flag = true;
 				}
@@ -539,7 +539,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 			}
 			if(BossMgr.HasBoss && UnityEngine.Random.Range(0, 10) < 1)
 			{
-				monsterInfo.Buffid = 4;
+				monsterInfo.Buffid = (int)SpecialState.BOMB;
 			}
 			nCursor++;
 			

@@ -193,7 +193,7 @@ public class MonsterListMgr : Singleton<MonsterListMgr> {
 
     public static MonsterListMgr Instance {
         get {
-            return Singleton<MonsterListMgr>.mInstance as MonsterListMgr;
+            return Singleton<MonsterListMgr>.mInstance;
         }
         set {
             Singleton<MonsterListMgr>.mInstance = value;
@@ -918,7 +918,7 @@ public void CheckFireCollision(Vector3 pos) {
             Messenger.Broadcast("SpecialClear");
         }
         if (LevelMgr.Instance.IsNormalLevel()) {
-            if (m.Special != 0) {
+            if (m.Special != SpecialState.NULL) {
                 
                 try {
                     Messenger<SpecialState>.Broadcast("buffClear", m.Special);

@@ -380,12 +380,12 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 		maxSkillProg = 200;
 		ringShoot = 0;
 		// SKill determinated
-		if (Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey(4)) mySkill = Skill.FIRE;
-		else if (Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey(14)) mySkill = Skill.ERASE2;
-		else if(Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey(1)) mySkill = Skill.FROZEN;
-		else if (Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey(8)) mySkill = Skill.COLORERASE;
-		else if(Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey(6)) mySkill = Skill.COLORCHANGE;
-		else if(Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey(20) ) mySkill = Skill.REPLACEBALL;
+		if (Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey((int)Skill.FIRE)) mySkill = Skill.FIRE;
+		else if (Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey((int)Skill.ERASE2)) mySkill = Skill.ERASE2;
+		else if(Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey((int)Skill.FROZEN)) mySkill = Skill.FROZEN;
+		else if (Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey((int)Skill.COLORERASE)) mySkill = Skill.COLORERASE;
+		else if(Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey((int)Skill.COLORCHANGE)) mySkill = Skill.COLORCHANGE;
+		else if(Player.Instance.GetCurCannonLevelInfo().GetSkillValueDic().ContainsKey((int)Skill.REPLACEBALL) ) mySkill = Skill.REPLACEBALL;
 		else mySkill = Skill.ERASE2;
 
 		lockObj.SetActive(false);
@@ -444,7 +444,7 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 		rList.Clear();
 		
 		skillList = UtilAlgorithm.GetCurStage().GetFreeSkillList();
-		if(skillList.Count < 1) skillList.Add(7);
+		if(skillList.Count < 1) skillList.Add((int)Skill.ERASE);
 		
 		for(int i = 0; i < 3; i++) {
 			int r = UnityEngine.Random.Range(0, skillList.Count);

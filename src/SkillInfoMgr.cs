@@ -5,7 +5,7 @@ public class SkillInfoMgr : Singleton<SkillInfoMgr>
 {
     public static new SkillInfoMgr Instance
     {
-        get { return (SkillInfoMgr)mInstance; }
+        get { return mInstance; }
         set { mInstance = value; }
     }
     public SkillInfos skillInfoPre;
