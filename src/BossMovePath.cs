@@ -37,7 +37,7 @@ public class BossMovePath: MonoBehaviour {
         TimeSpan totalTime =  DateTime.Now - startDateTime;
         int a = 2000 -(int) totalTime.TotalMilliseconds;
        if (a > 0) {
-            float d = (float)a/2000f;
+            float d = a/2000f;
             d = 1 - (1 - d) / initTimeDelta;
             if (d < 0.5f) {
                 d = 0.5f;

@@ -746,9 +746,8 @@ public class InGameUI : Singleton<InGameUI>
 
     int CalcGold()
     {
-        int gold = 0;
         int wave = MonsterCreator.Instance.GetWaveIndex();
-        gold = (int)(((wave / 12 + 1) * 20 * (wave) - (wave) / 12 * 240) * (1f + Player.Instance.GetSkillAdd(Skill.GOLDPOWER))*(1f+PlayerTool.GetBuffDelta(Skill.GOLDPOWER)));
+        int gold = (int)(((wave / 12 + 1) * 20 * (wave) - (wave) / 12 * 240) * (1f + Player.Instance.GetSkillAdd(Skill.GOLDPOWER))*(1f+PlayerTool.GetBuffDelta(Skill.GOLDPOWER)));
         if (LevelMgr.Instance.IsNormalLevel())
         {
             if(LevelMgr.Instance.GetCurLevel() > Player.Instance.MaxStageId)

@@ -279,9 +279,7 @@ public class LevelMgr : Singleton<LevelMgr> {
     }
 
     public int GetNextLevel() {
-        int temp = 1;
-        temp = GetCurLevel() + 1;
-        return temp;
+        return GetCurLevel() + 1;
     }
 
     /// <summary>
@@ -289,8 +287,7 @@ public class LevelMgr : Singleton<LevelMgr> {
     /// </summary>
     /// <returns></returns>
     public int GetCurHealthLimit() {
-        int blood = 1;
-        return blood;
+        return 1;
     }
 
     public void LoadPathFile() {

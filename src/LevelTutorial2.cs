@@ -47,9 +47,8 @@ public class LevelTutorial2 : LevelTutorial {
 				 list.Add(1) ;
 				 list.Add(0) ;
 
-		List<int> list2 = list;
-		list2.Reverse();
-		MonsterListMgr.Instance.SetRemoveListForTutorial(list2);
+		list.Reverse();
+		MonsterListMgr.Instance.SetRemoveListForTutorial(list);
 
 		ShootPoint.Instance.SetNowKind(1);
 		ShootPoint.Instance.SetNextKind(2);

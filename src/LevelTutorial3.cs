@@ -59,9 +59,8 @@ public class LevelTutorial3 : LevelTutorial {
 
 			 list.Add(0) ;
 			 
-		List<int> list2 = list;
-		list2.Reverse();
-		MonsterListMgr.Instance.SetRemoveListForTutorial(list2);
+		list.Reverse();
+		MonsterListMgr.Instance.SetRemoveListForTutorial(list);
 
 		ShootPoint.Instance.SetNowKind(3);
 		ShootPoint.Instance.SetNextKind(2);

@@ -57,9 +57,8 @@ public class LevelTutorial6 : LevelTutorial {
 		 list.Add(1) ; 
 		 list.Add(0) ;
 
-		List<int> list2 = list;
-		list2.Reverse();
-		MonsterListMgr.Instance.SetRemoveListForTutorial(list2);
+		list.Reverse();
+		MonsterListMgr.Instance.SetRemoveListForTutorial(list);
 		
 		ShootPoint.Instance.SetNowKind(2);
 		ShootPoint.Instance.SetNextKind(1);

@@ -364,7 +364,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 	public List<Monster> GetSpecialList(int _waveId = -1)
 	{
 		List<Monster> list = new List<Monster>();
-		List<TmpMonsterInfo> infoList = new List<TmpMonsterInfo>();
+		List<TmpMonsterInfo> infoList;
 		if (_waveId == -1)
 		{
 			infoList = GenerateSpecailElementList();
@@ -406,8 +406,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 
 	public Monster GetSpecialWaveFireMonster ()
 	{
-		Monster monster = NewMonster(GetSpecialWaveFireElement(), 0);
-		return monster;
+		return NewMonster(GetSpecialWaveFireElement(), 0);
 	}
 	
 	private void InitSpecialWaveIds()
@@ -437,8 +436,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 					nCursor = 1;
 			}
 
-            Monster m = NewMonster(monsterInfo.Kind, monsterInfo.Buffid);
-            return m;
+            return NewMonster(monsterInfo.Kind, monsterInfo.Buffid);
 		}
 		return null;
 	}
@@ -452,8 +450,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 			if (LevelConfig.NeedEndless && (nCursor2 >= monsterInfoList.Count / 2 - 1))
 				nCursor2 = 0;
 
-            Monster m = NewMonster(monsterInfo.Kind, monsterInfo.Buffid);
-            return m;
+            return NewMonster(monsterInfo.Kind, monsterInfo.Buffid);
 		}
 		return null;
 	}
@@ -504,8 +501,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 			}
 			nCursor++;
 
-            Monster m = NewMonster(monsterInfo.Kind, monsterInfo.Buffid);
-            return m;
+            return NewMonster(monsterInfo.Kind, monsterInfo.Buffid);
 		}
 		return null;
 	}
@@ -543,8 +539,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 			}
 			nCursor++;
 			
-            Monster m = NewMonster(monsterInfo.Kind, monsterInfo.Buffid);
-            return m;
+            return NewMonster(monsterInfo.Kind, monsterInfo.Buffid);
 		}
 		return null;
 	}

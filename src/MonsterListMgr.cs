@@ -832,8 +832,7 @@ public void CheckFireCollision(Vector3 pos) {
         }
         int preKind = myList[insertIndex].GetKind();
         float tx = myList[insertIndex].GetStep();
-        bool hasRainBow = false;
-        hasRainBow = (preKind == 15);
+        bool hasRainBow = (preKind == 15);
         int j = insertIndex - 1;
         int num = 0;
         while (j >= 0 && (myList[j].GetKind() == preKind || preKind == 15) && Mathf.Abs(tx - myList[j].GetStep()) < disStep + 40f) {

@@ -28,7 +28,7 @@ public class ProgStarShower : MonoBehaviour {
                 // example, scores {100, 200, 400} give offsets of 62.5, 125 and 250. If scores is
                 // unset, the exception is only logged.
                 stars[i].transform.localPosition = stars[i].transform.localPosition + (Vector3.right 
-                    * ((float)scores[i] / fullScore) * 250);
+                    * (scores[i] / fullScore) * 250);
             }
         }
         catch
@@ -50,7 +50,7 @@ public class ProgStarShower : MonoBehaviour {
 
     private void OnScoreAdded()
     {
-        mySlider.value = (float)ScoreMgr.Instance.GetScore() / (float)scores[2];
+        mySlider.value = (float)ScoreMgr.Instance.GetScore() / scores[2];
 
 
         for (int i = 0; i < 3; i++)

@@ -36,11 +36,7 @@ public class ReLifePanel : MonoBehaviour
         // added in Start.
         if (player.GetPlayerItem(9) == null)
         {
-            Goods goods = null;
-            {
-                int mId = 33;
-                goods = ResourcesMgr.Instance.GetGoods(mId);
-            }
+            Goods goods = ResourcesMgr.Instance.GetGoods(33);
             if (!player.testMode)
             {
                 shouldWait = true;
@@ -132,8 +128,7 @@ public class ReLifePanel : MonoBehaviour
         {
             relifeType = 2;
         }
-        string labelStr = string.Empty;
-        labelStr = "复活" + "\n￥" + ResourcesMgr.Instance.GetGoods(33).Price;
+        string labelStr = "复活" + "\n￥" + ResourcesMgr.Instance.GetGoods(33).Price;
 
         btnLabel.text = labelStr;
     }

@@ -412,8 +412,7 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 		List<Monster> changeList = new List<Monster>();
 		List<Monster> showList = new List<Monster>();
 		foreach(Monster m in myList) {
-			bool flag = UtilAlgorithm.IsNormalBird(m.GetKind());
-			if(flag) changeList.Add(m);
+			if(UtilAlgorithm.IsNormalBird(m.GetKind())) changeList.Add(m);
 		}
 		for(int i = 0; i < 10 && changeList.Count > 0; i++) {
 			int j = UnityEngine.Random.Range(0, changeList.Count);

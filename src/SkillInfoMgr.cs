@@ -21,7 +21,7 @@ public class SkillInfoMgr : Singleton<SkillInfoMgr>
      
         foreach (StageGoods sg in goodsList)
         {
-            GameObject information = Instantiate(skillInfoPre.gameObject) as GameObject;
+            GameObject information = Instantiate(skillInfoPre.gameObject);
             information.transform.parent = grid.transform;
             information.transform.localScale = skillInfoPre.transform.localScale;
             information.transform.localPosition = skillInfoPre.transform.localPosition;

@@ -56,7 +56,7 @@ public class VictoryController : SingletonDestroyable<VictoryController>
                 case CONDITIONKIND.DEFEATBAD: break;
                 case CONDITIONKIND.SAVE: break;
                 case CONDITIONKIND.SCORE: tarScore = (int)p.Value1; break;
-                case CONDITIONKIND.TIMELIMIT: startTime = Time.time; limitTime = (float)p.Value1; break;
+                case CONDITIONKIND.TIMELIMIT: startTime = Time.time; limitTime = p.Value1; break;
             }
         }
     }
