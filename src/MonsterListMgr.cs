@@ -112,7 +112,7 @@ public class MonsterListMgr : Singleton<MonsterListMgr> {
     /// <summary>
     /// 可射击颜色的临时表
     /// </summary>
-    private List<int> tmpList = new List<int>();
+    private List<int> shootableKinds = new List<int>();
     /// <summary>
     /// 已损失的生命
     /// </summary>
@@ -240,16 +240,16 @@ public class MonsterListMgr : Singleton<MonsterListMgr> {
 /// </summary>
 /// <returns>获取可射击怪物链表.</returns>
 public List<int> GetShootableMonster() {
-        tmpList.Clear();
+        shootableKinds.Clear();
         foreach (Monster item in myList) {
-            if (!tmpList.Contains(item.GetKind()) && UtilAlgorithm.IsNormalBird(item.GetKind())) {
-                tmpList.Add(item.GetKind());
+            if (!shootableKinds.Contains(item.GetKind()) && UtilAlgorithm.IsNormalBird(item.GetKind())) {
+                shootableKinds.Add(item.GetKind());
             }
         }
-        if (tmpList.Count < 1) {
-            tmpList.Add(1);
+        if (shootableKinds.Count < 1) {
+            shootableKinds.Add(1);
         }
-        return tmpList;
+        return shootableKinds;
     }
 
 /// <summary>
@@ -547,13 +547,13 @@ public void ClearBomb(Vector3 bombPos) {
 /// <param name="bombPos">火焰位置.</param>
 public void ClearFire(Vector3 bombPos) {
         clearList.Clear();
-        float num = 8100f;
+        float rangeSqr = 8100f;
         foreach (Monster item in myList) {
-            float num2 = 2f;
+            float rangeScale = 2f;
             if (LevelMgr.Instance.IsTutorialLevel()) {
-                num = 1000000f;
+                rangeSqr = 1000000f;
             }
-            if (GetDistSqr(bombPos, item.transform.position) < num * num2 * num2 && item.GetKind() != 0) {
+            if (GetDistSqr(bombPos, item.transform.position) < rangeSqr * rangeScale * rangeScale && item.GetKind() != 0) {
                 clearList.Add(item);
             }
         }
@@ -778,13 +778,13 @@ public void CheckFireCollision(Vector3 pos) {
                     result = false;
                     break;
                 }
-                float step_ = 0f;
+                float insertStep = 0f;
                 if (insertIndex != myList.IndexOf(item)) {
                     if (item.GetKind() == 0) {
                         result = false;
                         break;
                     }
-                    step_ = item.GetStep();
+                    insertStep = item.GetStep();
                     if (attractingList.Contains(item)) {
                         attractingList.Insert(attractingList.IndexOf(item), m);
                     }
@@ -792,7 +792,7 @@ public void CheckFireCollision(Vector3 pos) {
                         backingList.Insert(backingList.IndexOf(item) + 1, m);
                     }
                 } else {
-                    step_ = CalcNearPercent(insertIndex);
+                    insertStep = CalcNearPercent(insertIndex);
                     if (attractingList.Contains(item)) {
                         attractingList.Insert(attractingList.IndexOf(item) + 1, m);
                     }
@@ -801,7 +801,7 @@ public void CheckFireCollision(Vector3 pos) {
                     }
                 }
                 myList.Insert(insertIndex, m);
-                m.SetStepDelay(step_);
+                m.SetStepDelay(insertStep);
                 break;
             }
         }
@@ -831,23 +831,23 @@ public void CheckFireCollision(Vector3 pos) {
             return;
         }
         int preKind = myList[insertIndex].GetKind();
-        float tx = myList[insertIndex].GetStep();
+        float prevStep = myList[insertIndex].GetStep();
         bool hasRainBow = (preKind == 15);
         int j = insertIndex - 1;
-        int num = 0;
-        while (j >= 0 && (myList[j].GetKind() == preKind || preKind == 15) && Mathf.Abs(tx - myList[j].GetStep()) < disStep + 40f) {
+        int frontIndex = 0;
+        while (j >= 0 && (myList[j].GetKind() == preKind || preKind == 15) && Mathf.Abs(prevStep - myList[j].GetStep()) < disStep + 40f) {
             preKind = myList[j].GetKind();
-            tx = myList[j].GetStep();
+            prevStep = myList[j].GetStep();
             clearList.Add(myList[j]);
             j--;
         }
-        num = j;
+        frontIndex = j;
         j = insertIndex + 1;
         preKind = myList[insertIndex].GetKind();
-        tx = myList[insertIndex].GetStep();
-        while (j < myList.Count && (myList[j].GetKind() == preKind || preKind == 15) && Mathf.Abs(tx - myList[j].GetStep()) < disStep + 40f) {
+        prevStep = myList[insertIndex].GetStep();
+        while (j < myList.Count && (myList[j].GetKind() == preKind || preKind == 15) && Mathf.Abs(prevStep - myList[j].GetStep()) < disStep + 40f) {
             preKind = myList[j].GetKind();
-            tx = myList[j].GetStep();
+            prevStep = myList[j].GetStep();
             clearList.Add(myList[j]);
             j++;
         }
@@ -868,7 +868,7 @@ public void CheckFireCollision(Vector3 pos) {
                 }
             }
             ClearAndCheck();
-            CheckAttract(num);
+            CheckAttract(frontIndex);
         } else if (_checkAttract) {
             CheckAttract(insertIndex);
             if (attractingList.Count < 1) {
@@ -979,14 +979,14 @@ public void CheckFireCollision(Vector3 pos) {
     }
     public bool HasNearMonster(Monster m, bool front = true) {
         bool result = true;
-        int num = myList.IndexOf(m);
+        int index = myList.IndexOf(m);
         if (front) {
-            if (num <= 0 || !IsNearEach(myList[num - 1], m)) {
+            if (index <= 0 || !IsNearEach(myList[index - 1], m)) {
                 result = false;
             }
         }
-        else if (num != myList.Count - 1) {
-            result = IsNearEach(myList[num + 1], m);
+        else if (index != myList.Count - 1) {
+            result = IsNearEach(myList[index + 1], m);
         }
         return result;
     }
@@ -996,17 +996,17 @@ public void CheckFireCollision(Vector3 pos) {
         }
         attractingList.Clear();
         numAttrackt = 0;
-        bool flag = true;
+        bool noAttract = true;
         for (int i = 0; i < myList.Count - 1; i++) {
             Monster monster = myList[i];
-            Monster monster2 = myList[i + 1];
-            if (GetDeltaStep(monster, monster2) > disStep + 40f && (monster.GetKind() == monster2.GetKind() || monster2.GetKind() == 0)) {
+            Monster nextMonster = myList[i + 1];
+            if (GetDeltaStep(monster, nextMonster) > disStep + 40f && (monster.GetKind() == nextMonster.GetKind() || nextMonster.GetKind() == 0)) {
                 CheckAttract(i);
-                flag = false;
+                noAttract = false;
                 break;
             }
         }
-        if (flag) {
+        if (noAttract) {
             ScoreMgr.Instance.ResetCombo();
         }
     }
@@ -1045,14 +1045,14 @@ private void CheckAttract(int index, bool addition = false) {
 /// <param name="oriPercent">Ori percent.</param>
 /// <param name="myPos">自身位置.</param>
 private int GetInsertIndex(int baseIndex, float oriPercent, Vector3 myPos, int pathId = 0) {
-        float num = oriPercent - 20f;
-        if (num < 50f) {
+        float behindStep = oriPercent - 20f;
+        if (behindStep < 50f) {
             return baseIndex;
         }
-        float num2 = oriPercent + 20f;
-        Vector3 posByStep = LevelMgr.Instance.GetPosByStep(num, pathId);
-        Vector3 posByStep2 = LevelMgr.Instance.GetPosByStep(num2, pathId);
-        if (GetDistSqr(myPos, posByStep) < GetDistSqr(myPos, posByStep2)) {
+        float aheadStep = oriPercent + 20f;
+        Vector3 behindPos = LevelMgr.Instance.GetPosByStep(behindStep, pathId);
+        Vector3 aheadPos = LevelMgr.Instance.GetPosByStep(aheadStep, pathId);
+        if (GetDistSqr(myPos, behindPos) < GetDistSqr(myPos, aheadPos)) {
             return baseIndex + 1;
         }
         return baseIndex;
@@ -1421,7 +1421,7 @@ private bool CanAddMonster(int pathId = 0) {
         CheckAddMonster();
         SCMgr.Update(UtilAlgorithm.GetDeltaTime());
         if (myList.Count > 0) {
-            float num = 1f;
+            float speedMult = 1f;
             if (myList[0].GetKind() == 0) {
                 OnRemoved(myList[0]);
             }
@@ -1434,13 +1434,13 @@ private bool CanAddMonster(int pathId = 0) {
                 }
             }
             if (!IsPushingBall() && myList.Count > 0) {
-                float num2 = frozen ? 0f : 1f;
+                float moveMult = frozen ? 0f : 1f;
                 Monster monster = myList[0];
                 if (LevelMgr.Instance.IsTutorialLevel()) {
                     if (TutorialMgr.Step < 6) {
                         if (GameStateController.Instance.GetGameState() == GameState.RUN && myList.Count < 30 && monster.GetStep() < 800f) {
                             if (myList.Count < 10 && !IsSpeedUp && (TutorialMgr.Step == 0 || TutorialMgr.Step == 3)) {
-                                if (num2 != 0f) {
+                                if (moveMult != 0f) {
                                     SoundMgr.Instance.PlaySound("run");
                                 }
                                 IsSpeedUp = true;
@@ -1469,12 +1469,12 @@ private bool CanAddMonster(int pathId = 0) {
                     } else if (IsSpeedUp) {
                         SoundMgr.Instance.StopSound("run");
                         IsSpeedUp = false;
-                        num = 0.3f;
+                        speedMult = 0.3f;
                         Invoke("TutorialStepAdd", 3f);
                     }
                 } else if (GameStateController.Instance.GetGameState() == GameState.RUN && myList.Count < 30 && monster.GetStep() < 1500f && myList[myList.Count - 1].GetKind() != 0 && attractingList.Count < 1 && backingList.Count < 1 && !LevelConfig.DoublePath) {
                     if (myList.Count < 10 && !IsSpeedUp) {
-                        if (num2 != 0f) {
+                        if (moveMult != 0f) {
                             SoundMgr.Instance.PlaySound("run");
                         }
                         IsSpeedUp = true;
@@ -1484,39 +1484,39 @@ private bool CanAddMonster(int pathId = 0) {
                     IsSpeedUp = false;
                 }
                 if (IsSpeedUp) {
-                    num = 8f;
+                    speedMult = 8f;
                     GetSC("run").SetSpeed(1f);
                 } else {
                     Monster firstMovingMonster = GetFirstMovingMonster();
                     if (firstMovingMonster != null && firstMovingMonster.GetStep() > LevelMgr.Instance.GetPathLength(firstMovingMonster.PathId) - 500f) {
                         IsSpeedDown = true;
                         GameStateController.Instance.SetTicking(true);
-                        num = 0.3f;
+                        speedMult = 0.3f;
                     } else {
                         GameStateController.Instance.SetTicking(false);
                         IsSpeedDown = false;
-                        num = 1f;
+                        speedMult = 1f;
                     }
                 }
                 if (GameStateController.Instance.GetGameState() == GameState.RINGRUN && !frozen) {
-                    num2 = 0.1f;
+                    moveMult = 0.1f;
                 }
                 if (Pause) {
-                    num2 = 0f;
+                    moveMult = 0f;
                 }
-                float num3 = UtilAlgorithm.GetDeltaTime() * stepSpeed * num2 * num * GetSC("run").GetSpeed();
-                myList[myList.Count - 1].AddStep(num3);
+                float stepDelta = UtilAlgorithm.GetDeltaTime() * stepSpeed * moveMult * speedMult * GetSC("run").GetSpeed();
+                myList[myList.Count - 1].AddStep(stepDelta);
                 if (LevelConfig.DoublePath && endMonster != null) {
-                    endMonster.AddStep(num3);
+                    endMonster.AddStep(stepDelta);
                 }
                 foreach(Monster item in pushList) {
                     if (myList[myList.Count - 1] == item || (endMonster != null && endMonster == item)) {
                         continue;
                     }
                     if (IsSpeedDown) {
-                        item.AddStep(UtilAlgorithm.GetDeltaTime() * stepSpeed * num2 * num * GetSC("run").GetSpeed());
+                        item.AddStep(UtilAlgorithm.GetDeltaTime() * stepSpeed * moveMult * speedMult * GetSC("run").GetSpeed());
                     } else {
-                        item.AddStep(UtilAlgorithm.GetDeltaTime() * stepSpeed * num2 * GetSC("run").GetSpeed());
+                        item.AddStep(UtilAlgorithm.GetDeltaTime() * stepSpeed * moveMult * GetSC("run").GetSpeed());
                     }
                 }
             }
@@ -1527,25 +1527,25 @@ private bool CanAddMonster(int pathId = 0) {
                 if (myList[i + 1].myState == MonsterState.PUSHING) {
                     Vector3 position = myList[i + 1].transform.position;
                     if (GetDistSqr(myList[i].transform.position, position) < disSqr) {
-                        int num4 = 0;
+                        int pushTries = 0;
                         while (GetDistSqr(myList[i].transform.position, position) < disSqr) {
-                            num4++;
-                            if (num4 > disStep) {
+                            pushTries++;
+                            if (pushTries > disStep) {
                                 break;
                             }
                             myList[i].AddStep(1f);
                         }
                     }
                 } else {
-                    float num5 = myList[i + 1].GetStep();
-                    if (GetDeltaStep(myList[i], myList[i + 1]) < disStep || myList[i].GetStep() < num5) {
+                    float nextStep = myList[i + 1].GetStep();
+                    if (GetDeltaStep(myList[i], myList[i + 1]) < disStep || myList[i].GetStep() < nextStep) {
                         if (myList[i].GetKind() == 0 || (myList[i + 1].GetKind() == 0 && myList[i].GetKind() == 16)) {
                             OnRemoved(myList[i]);
                         } else {
-                            if (myList[i].GetStep() < num5 && attractingList.Contains(myList[i])) {
+                            if (myList[i].GetStep() < nextStep && attractingList.Contains(myList[i])) {
                                 CheckAttractAll();
                             }
-                            myList[i].SetStep(num5 + disStep);
+                            myList[i].SetStep(nextStep + disStep);
                             myList[i].myState = MonsterState.MOVING;
                         }
                     }
@@ -1560,9 +1560,9 @@ private bool CanAddMonster(int pathId = 0) {
                     if (attractingList[j].myState == MonsterState.BACKING) {
                         continue;
                     }
-                    float num6 = attractingList[j - 1].GetStep();
+                    float prevStep = attractingList[j - 1].GetStep();
                     if (GetDeltaStep(attractingList[j], attractingList[j - 1]) > disStep) {
-                        attractingList[j].SetStep(num6 + disStep);
+                        attractingList[j].SetStep(prevStep + disStep);
                     }
                 }
             }
@@ -1577,26 +1577,26 @@ private bool CanAddMonster(int pathId = 0) {
                     }
                 }
                 for (int k = 1; k < backingList.Count; k++) {
-                    float num7 = backingList[k - 1].GetStep();
+                    float prevStep = backingList[k - 1].GetStep();
                     if (GetDeltaStep(backingList[k], backingList[k - 1]) < disStep) {
                         if (backingList[k - 1].GetKind() == 0) {
                             OnRemoved(backingList[k - 1]);
                         }
                         else {
-                            backingList[k].SetStep(num7 - disStep);
+                            backingList[k].SetStep(prevStep - disStep);
                         }
                     }
                 }
             }
             for (int l = 0; l < myList.Count; l++) {
                 if (myList[l].GetStep() < 1f) {
-                    Monster monster2 = myList[l];
+                    Monster exitedMonster = myList[l];
                     OnRemoved(myList[l], false, false);
-                    monster2.transform.position = Vector3.up * 2000f;
-                    if (monster2.PathId == 0) {
-                        removedList.Add(monster2);
+                    exitedMonster.transform.position = Vector3.up * 2000f;
+                    if (exitedMonster.PathId == 0) {
+                        removedList.Add(exitedMonster);
                     } else {
-                        removedList2.Add(monster2);
+                        removedList2.Add(exitedMonster);
                     }
                     l = 0;
                     RestDone(-1);
