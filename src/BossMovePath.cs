@@ -35,14 +35,14 @@ public class BossMovePath: MonoBehaviour {
 
     void Update() {
         TimeSpan totalTime =  DateTime.Now - startDateTime;
-        int a = 2000 -(int) totalTime.TotalMilliseconds;
-       if (a > 0) {
-            float d = a/2000f;
-            d = 1 - (1 - d) / initTimeDelta;
-            if (d < 0.5f) {
-                d = 0.5f;
+        int remainMs = 2000 -(int) totalTime.TotalMilliseconds;
+       if (remainMs > 0) {
+            float scale = remainMs/2000f;
+            scale = 1 - (1 - scale) / initTimeDelta;
+            if (scale < 0.5f) {
+                scale = 0.5f;
             }
-            gameObject.transform.localScale = new Vector3(d, d, d);
+            gameObject.transform.localScale = new Vector3(scale, scale, scale);
         }
     }
 

@@ -35,9 +35,9 @@ public class ExplosionMgr : SingletonDestroyable<ExplosionMgr> {
 		Messenger.Broadcast("GoldCollected");
 	}
 
-	// flag: 复活加时立即生效, 倒计时随即继续
-	public void MakeTimeAddPar(Vector3 pos, float seconds, bool flag = false) {
-		if (flag) GameStateController.Instance.AddTime(seconds);
+	// immediate: 复活加时立即生效, 倒计时随即继续
+	public void MakeTimeAddPar(Vector3 pos, float seconds, bool immediate = false) {
+		if (immediate) GameStateController.Instance.AddTime(seconds);
 		else PoolManager.Pools["BombExp"].Spawn(timeAddPre.transform, pos, Quaternion.identity).GetComponent<TimeAddBonus>().SetUp(seconds);
 	}
 }

@@ -45,11 +45,11 @@ public class LevelMgr : Singleton<LevelMgr> {
 
     public void CreateFile(string path, string name, string info) {
         StreamWriter sw;
-        FileInfo t = new FileInfo(path + "//" + name);
-        if (!t.Exists) {
-            sw = t.CreateText();
+        FileInfo file = new FileInfo(path + "//" + name);
+        if (!file.Exists) {
+            sw = file.CreateText();
         } else {
-            sw = t.AppendText();
+            sw = file.AppendText();
         }
         sw.WriteLine(info);
         sw.Close();
@@ -145,24 +145,24 @@ public class LevelMgr : Singleton<LevelMgr> {
         int index = 0;
         float t = 0f;
 
-        List<Vector3> c = new List<Vector3>();
-        c.Add(v3s[0]);
+        List<Vector3> points = new List<Vector3>();
+        points.Add(v3s[0]);
 
         while (t <= 1.0f) {
             t += singleDelta;
-            Vector3 vv = iTween.PointOnPath(v3s, t);
-            float d = Vector3.SqrMagnitude((c[index] - vv));
-            if (d >= 0.99f * 0.99f && d <= 1.01f * 1.01f) {
-                c.Add(vv);
+            Vector3 point = iTween.PointOnPath(v3s, t);
+            float sqrDist = Vector3.SqrMagnitude((points[index] - point));
+            if (sqrDist >= 0.99f * 0.99f && sqrDist <= 1.01f * 1.01f) {
+                points.Add(point);
                 index += 1;
             }
         }
 
-        mPathArray = new Vector3[c.Count];
-        Debug.Log(c.Count + "<<<<<<<");
+        mPathArray = new Vector3[points.Count];
+        Debug.Log(points.Count + "<<<<<<<");
         Debug.Log(Application.persistentDataPath);
-        for (int i = 0; i < c.Count; i++) {
-            mPathArray[i] = c[i];
+        for (int i = 0; i < points.Count; i++) {
+            mPathArray[i] = points[i];
             CreateFile(Application.persistentDataPath, "path" + MapMaker.LevelToMake + ".txt", string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", mPathArray[i].x, mPathArray[i].y, mPathArray[i].z));
 
         }
@@ -238,9 +238,9 @@ public class LevelMgr : Singleton<LevelMgr> {
     /// </summary>
     public void UnLoadAllResource() {
         tList.Clear();
-        foreach (Texture tmpTexture in Resources.FindObjectsOfTypeAll(typeof(Texture))) {
-            if (tmpTexture.name.Contains("Atlas") || tmpTexture.name.Contains("atlas 21")) {
-                tList.Add(tmpTexture);
+        foreach (Texture texture in Resources.FindObjectsOfTypeAll(typeof(Texture))) {
+            if (texture.name.Contains("Atlas") || texture.name.Contains("atlas 21")) {
+                tList.Add(texture);
             }
         }
         for (int i = 0; i < tList.Count; i++) {
@@ -270,12 +270,12 @@ public class LevelMgr : Singleton<LevelMgr> {
     }
 
     public int GetCurLevel() {
-        int temp = 0;
+        int level = 0;
         try {
-            temp = int.Parse(Application.loadedLevelName);
+            level = int.Parse(Application.loadedLevelName);
         } catch {
         }
-        return temp;
+        return level;
     }
 
     public int GetNextLevel() {

@@ -154,14 +154,14 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 				remainCount = items.Count;
 			}
 
-			float step = UnityEngine.Random.Range(0f, 100f);
+			float roll = UnityEngine.Random.Range(0f, 100f);
 			if (sequence.Length == 0)
 			{
 				sequence = items[UnityEngine.Random.Range(0, remainCount)];
 			}
 			else
 			{
-				if (step < prob || remainCount == 1)
+				if (roll < prob || remainCount == 1)
 				{
 					sequence = sequence + sequence[sequence.Length - 1];
 					if (incidence < 3)
@@ -182,8 +182,8 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 
 					prob = sameProbRule.Prob;
 					incidence = 0;
-                    string ee = remains[UnityEngine.Random.Range(0, remains.Length)];
-                    sequence = sequence + ee;
+                    string nextKind = remains[UnityEngine.Random.Range(0, remains.Length)];
+                    sequence = sequence + nextKind;
 				}
 			}
 			incidence++;
@@ -328,8 +328,8 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 		
 		specialWave.Clear();
 		
-		bool flag = false;
-		List<TmpMonsterInfo> list2 = new List<TmpMonsterInfo>();
+		bool hasBubble = false;
+		List<TmpMonsterInfo> infoList = new List<TmpMonsterInfo>();
 		for(int j = 0; j < specialWave.ElementSeq.Length; j++)
 		{
 			int element = int.Parse(specialWave.ElementSeq[j] + string.Empty);
@@ -339,20 +339,20 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 				buffid = int.Parse(specialWave.BuffList[j] + string.Empty);
 				if (buffid == (int)SpecialState.EAT)
 				{
-					flag = true;
+					hasBubble = true;
 				}
 			}
 			
 			TmpMonsterInfo info = new TmpMonsterInfo(element, buffid);
-			list2.Add(info);
+			infoList.Add(info);
 		}
-		list2.Add(new TmpMonsterInfo(0, 0));
+		infoList.Add(new TmpMonsterInfo(0, 0));
 
-		if (flag && !PlayerPrefs.HasKey(Player.Instance.Name + "pop") && !SpecialTutorial.IsSpecialTutorial)
+		if (hasBubble && !PlayerPrefs.HasKey(Player.Instance.Name + "pop") && !SpecialTutorial.IsSpecialTutorial)
 		{
 			PlayPopTutorial();
 		}
-		return list2;
+		return infoList;
 	}
 
 	private void PlayPopTutorial()
@@ -374,7 +374,7 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 			infoList = GenerateSpecailElementList(_waveId);
 		}
 		
-		List<int> tempList = new List<int>();
+		List<int> fireElements = new List<int>();
 		foreach (TmpMonsterInfo info in infoList)
 		{
 			Monster monster = NewMonster(info.Kind, info.Buffid);
@@ -384,10 +384,10 @@ public class MonsterCreator : SingletonDestroyable<MonsterCreator>
 		string elementList = specialWave.FireElementList;
 		for (int i = 0; i < elementList.Length; i++)
 		{
-			tempList.Add(int.Parse(elementList[i] + string.Empty));
+			fireElements.Add(int.Parse(elementList[i] + string.Empty));
 		}
 
-		InGameUI.Instance.OnBallShower(tempList);
+		InGameUI.Instance.OnBallShower(fireElements);
 		
 		for(int j = 0; j < list.Count; j++)
 		{

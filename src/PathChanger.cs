@@ -19,8 +19,8 @@ public class PathChanger : MonoBehaviour
     private bool pathChoose2 = false;
     private bool pathChoose3 = false;
 
-    List<Monster> tmpList = new List<Monster>();
-    List<Monster> tmpMyList = new List<Monster>();
+    List<Monster> specialList = new List<Monster>();
+    List<Monster> savedMyList = new List<Monster>();
 
 
     private void Start()
@@ -46,11 +46,11 @@ public class PathChanger : MonoBehaviour
     {
         if (SpecialTutorial.IsSpecialTutorial)
         {
-            tmpList = MonsterCreator.Instance.GetSpecialList(2);
+            specialList = MonsterCreator.Instance.GetSpecialList(2);
         }
         else
         {
-            tmpList = MonsterCreator.Instance.GetSpecialList(-1);
+            specialList = MonsterCreator.Instance.GetSpecialList(-1);
         }
 
     }
@@ -110,12 +110,12 @@ public class PathChanger : MonoBehaviour
             bgSpr.gameObject.SetActive(true);
             lastWave = MonsterCreator.Instance.GetWaveIndex();
             ReadSpecialList();
-            tmpMyList.Clear();
-            tmpMyList.AddRange(MonsterListMgr.Instance.GetMyList());
+            savedMyList.Clear();
+            savedMyList.AddRange(MonsterListMgr.Instance.GetMyList());
 
             ShootPoint.Instance.RefreshMonster();
             SkillBonusMgr.Instance.ClearAllBonus();
-            MonsterListMgr.Instance.ChangeMyList(tmpList);
+            MonsterListMgr.Instance.ChangeMyList(specialList);
             pathAnim.Play("-2");
             if (!SpecialTutorial.IsSpecialTutorial && !TalkingPanel.IsShowing)
             {
@@ -153,9 +153,9 @@ public class PathChanger : MonoBehaviour
             }
 
             //Destroy flying monsters
-            for (int i = 0; i < tmpList.Count; i++)
+            for (int i = 0; i < specialList.Count; i++)
             {
-                tmpList[i].SelfDespawn();
+                specialList[i].SelfDespawn();
             }
 
             if (Random.Range(0,4) < 1)
@@ -165,9 +165,9 @@ public class PathChanger : MonoBehaviour
                 Invoke("CreateBoss", 3f);
             }
 
-            tmpList.Clear();
-            MonsterListMgr.Instance.ChangeMyList(tmpMyList);
-            tmpMyList.Clear();
+            specialList.Clear();
+            MonsterListMgr.Instance.ChangeMyList(savedMyList);
+            savedMyList.Clear();
         }
     }
     void CreateBoss()

@@ -198,12 +198,12 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 		Vector2 po = tarPos - new Vector2(Screen.width / 2f, Screen.height / 2f);
 		float factor = BackgroundHeightAdaption.CameraHeight * 2 / Screen.height;
 		po *= factor;
-		Vector3 tempPos = new Vector3(po.x - startPos.x, po.y - startPos.y, 0);
+		Vector3 dir = new Vector3(po.x - startPos.x, po.y - startPos.y, 0);
 		
-		tempPos.Normalize();
-		cannon.transform.rotation = Quaternion.FromToRotation(Vector3.up, tempPos);
+		dir.Normalize();
+		cannon.transform.rotation = Quaternion.FromToRotation(Vector3.up, dir);
 		SetMonsterPosition();
-		return tempPos;
+		return dir;
 	}
 	
 	// 发射Monster
@@ -270,10 +270,10 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 	private void FireBlast() {
 		SoundMgr.Instance.PlaySound("bomb");
 		for(int i = 0; i < 12; i++) {
-			Transform tar = PoolManager.Pools["BulletPool"].Spawn(bulletPerfab.transform, transform.position, Quaternion.identity);
-			Vector3 tarPos = new Vector3(Mathf.Sin(i * 30 * Mathf.Deg2Rad), Mathf.Cos(i * 30 * Mathf.Deg2Rad), 0);
-			tarPos.Normalize();
-			tar.GetComponent<FireBullet>().SetUp(1000, tarPos);
+			Transform bullet = PoolManager.Pools["BulletPool"].Spawn(bulletPerfab.transform, transform.position, Quaternion.identity);
+			Vector3 dir = new Vector3(Mathf.Sin(i * 30 * Mathf.Deg2Rad), Mathf.Cos(i * 30 * Mathf.Deg2Rad), 0);
+			dir.Normalize();
+			bullet.GetComponent<FireBullet>().SetUp(1000, dir);
 		}
 	}
 	
@@ -308,10 +308,10 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 	
 	// 是否可发射
 	private bool CanShoot() {
-		bool flag = true;
+		bool canShoot = true;
 		// 结算画面不能发射
-		if(MonsterListMgr.Instance.IsAjusting() || MonsterListMgr.Instance.Pause || isFrozenByBoss || GameStateController.Instance.GetGameState() == GameState.END) flag = false;
-		return flag;
+		if(MonsterListMgr.Instance.IsAjusting() || MonsterListMgr.Instance.Pause || isFrozenByBoss || GameStateController.Instance.GetGameState() == GameState.END) canShoot = false;
+		return canShoot;
 	}
 
 	// 调整当前发射线的位置
@@ -401,9 +401,9 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 	
 	void Update() {
 		if(skillAddTarget > 0) {
-			float temp = Time.deltaTime * 1000;
-			AddSkillProg(temp);
-			skillAddTarget -= temp;
+			float delta = Time.deltaTime * 1000;
+			AddSkillProg(delta);
+			skillAddTarget -= delta;
 		}
 	}
 	
@@ -426,8 +426,8 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 	
 	private void FireMagic(Monster m) {
 		if(changeBulletPre == null) changeBulletPre = Resources.Load("Prefabs/ChangeBullet") as GameObject;
-		ChangeBullet temp = PoolManager.Pools["BulletPool"].Spawn(changeBulletPre.transform, transform.position, Quaternion.identity).GetComponent<ChangeBullet>();
-		temp.FireTo(m, SpecialState.BOMB);
+		ChangeBullet bullet = PoolManager.Pools["BulletPool"].Spawn(changeBulletPre.transform, transform.position, Quaternion.identity).GetComponent<ChangeBullet>();
+		bullet.FireTo(m, SpecialState.BOMB);
 	}
 	
 	public void AddTime() {
@@ -448,12 +448,12 @@ public class ShootPoint : SingletonDestroyable<ShootPoint> {
 		for(int i = 0; i < 3; i++) {
 			int r = UnityEngine.Random.Range(0, skillList.Count);
 			rList.Add(r);
-			Vector3 tempPos = new Vector3();
-			tempPos.x = UnityEngine.Random.Range(-Screen.width / 2 + Screen.width * 0.2f, Screen.width / 2 - Screen.width * 0.2f);
-			tempPos.y = UnityEngine.Random.Range(-Screen.height / 2 + Screen.height * 0.2f, Screen.height / 2 - Screen.height * 0.2f);
-			posList.Add(tempPos);
+			Vector3 bonusPos = new Vector3();
+			bonusPos.x = UnityEngine.Random.Range(-Screen.width / 2 + Screen.width * 0.2f, Screen.width / 2 - Screen.width * 0.2f);
+			bonusPos.y = UnityEngine.Random.Range(-Screen.height / 2 + Screen.height * 0.2f, Screen.height / 2 - Screen.height * 0.2f);
+			posList.Add(bonusPos);
 			if(skillList.Count < 1) return;
-			ExplosionMgr.Instance.MakeCrystalPar(tempPos);
+			ExplosionMgr.Instance.MakeCrystalPar(bonusPos);
 		}
 		
 		Invoke("CreateBonus", 0.3f);

@@ -37,8 +37,8 @@ public class WallMgr : SingletonDestroyable<WallMgr>
         int i = 0;
         for (i = 0; i < this.wallList.Count; i++)
         {
-            Vector3 boomCenter = this.wallList[i].transform.position;
-            if (Vector3.SqrMagnitude(ballCenter - boomCenter) < 2500f)
+            Vector3 wallCenter = this.wallList[i].transform.position;
+            if (Vector3.SqrMagnitude(ballCenter - wallCenter) < 2500f)
             {
                 hasCollision = true;               
                 break;

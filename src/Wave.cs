@@ -146,11 +146,11 @@ public class Wave  {
 	//通过一些随机算法取到buff和技能等的id，因为现在只有id来驱动他们
 	//buff首个生成概率
 	public int GetBuffAppearProb(){
-		int a = random.Next (100);
-		int b = 0;
+		int appearNum = random.Next (100);
+		int sum = 0;
 		foreach (BuffAppearProb buffAppProb in buffAppearProbList) {
-			b += buffAppProb.AppearProb;
-			if(a < b){
+			sum += buffAppProb.AppearProb;
+			if(appearNum < sum){
 				return buffAppProb.Prob;
 			}
 		}
@@ -159,11 +159,11 @@ public class Wave  {
 	}
 	//随机出一个buff的id
 	public int GetBuffId(){
-		int a = random.Next (100);
-		int b = 0;
+		int appearNum = random.Next (100);
+		int sum = 0;
 		foreach (BuffProb buffProb in buffProbList) {
-			b += buffProb.Prob;
-			if(a < b){
+			sum += buffProb.Prob;
+			if(appearNum < sum){
 				return buffProb.BuffId;
 			}
 		}
@@ -176,14 +176,14 @@ public class Wave  {
 		int appearNum = random.Next(100);
 		
 		int sum =0;
-		foreach (BuffAppearProb num in buffAppearProbList) {
-			sum +=num.AppearProb;
+		foreach (BuffAppearProb buffAppProb in buffAppearProbList) {
+			sum +=buffAppProb.AppearProb;
 			if(appearNum < sum){
 				int randomNumOfPerBuff =0;
-				if(num.EndScope!=num.StartScope){
-					randomNumOfPerBuff = random.Next(num.EndScope-num.StartScope);
+				if(buffAppProb.EndScope!=buffAppProb.StartScope){
+					randomNumOfPerBuff = random.Next(buffAppProb.EndScope-buffAppProb.StartScope);
 				}
-				return num.StartScope+ randomNumOfPerBuff;					
+				return buffAppProb.StartScope+ randomNumOfPerBuff;					
 			}
 		}
 		return -1;
@@ -213,8 +213,8 @@ public class Wave  {
 		int appearNum = random.Next(100);
 		
 		int sum  = 0;
-		foreach (SkillProb num in skillProbList) {
-			sum +=num.AppearProb;
+		foreach (SkillProb skillAppProb in skillProbList) {
+			sum +=skillAppProb.AppearProb;
 			if(appearNum <=sum){
 			}
 		}
@@ -226,14 +226,14 @@ public class Wave  {
 		int appearNum = random.Next(100);
 		
 		int sum =0;
-		foreach (SkillProb num in skillProbList) {
-			sum +=num.AppearProb;
+		foreach (SkillProb skillAppProb in skillProbList) {
+			sum +=skillAppProb.AppearProb;
 			if(appearNum < sum){
-				int randomNumOfPerBuff =0;
-				if(num.EndScope!=num.StartScope){
-					randomNumOfPerBuff = random.Next(num.EndScope-num.StartScope);
+				int randomNumOfPerSkill =0;
+				if(skillAppProb.EndScope!=skillAppProb.StartScope){
+					randomNumOfPerSkill = random.Next(skillAppProb.EndScope-skillAppProb.StartScope);
 				}
-				return num.StartScope+ randomNumOfPerBuff;					
+				return skillAppProb.StartScope+ randomNumOfPerSkill;					
 			}
 		}
 		return -1;
