@@ -18,9 +18,9 @@ public class InGameSkill : MonoBehaviour
 
     private int skillNumber;
 
-    public void SetUp(Goods goods, string ImgStr, bool flag = false)
+    public void SetUp(Goods goods, string ImgStr, bool show = false)
     {
-        if (flag)
+        if (show)
         {
             _goods = goods;
             if (_goods != null)
@@ -44,14 +44,14 @@ public class InGameSkill : MonoBehaviour
         }
         else
         {
-            buttonObj.SetActive(flag);
+            buttonObj.SetActive(show);
         }
     }
 
 
-    void TweenScalePlay(bool flag)
+    void TweenScalePlay(bool play)
     {
-        if (flag)
+        if (play)
         {
             tweenScale1.enabled = true;
             tweenScale2.enabled = true;

@@ -726,12 +726,12 @@ public class InGameUI : Singleton<InGameUI>
 
     public void ContinueStage()
     {
-        int temp = Player.Instance.LastLevel;
+        int levelToOpen = Player.Instance.LastLevel;
         if(isWin)
         {
-            temp++;
+            levelToOpen++;
         }
-        LevelChooseController.LevelToOpen = temp;
+        LevelChooseController.LevelToOpen = levelToOpen;
         LevelMgr.Instance.LoadLevelByLoading("mainScene");
     }
 

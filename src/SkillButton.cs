@@ -35,7 +35,7 @@ public class SkillButton : MonoBehaviour {
 
     private NetThreadProcessor processor = new NetThreadProcessor();
    
-    public void SetUp(Goods goods, PlayerItem playerItem, string ImgStr, bool flag)
+    public void SetUp(Goods goods, PlayerItem playerItem, string ImgStr, bool unlocked)
     {
         _goods = goods;
         _playerItem = playerItem;
@@ -67,10 +67,10 @@ public class SkillButton : MonoBehaviour {
             tweenScale2.Play();
         }
 
-        buttonObj.gameObject.SetActive(flag);
-        unlockObj.SetActive(!flag);
-        unLockedSprite.SetActive(flag);
-        lockedSprite.SetActive(!flag);     
+        buttonObj.gameObject.SetActive(unlocked);
+        unlockObj.SetActive(!unlocked);
+        unLockedSprite.SetActive(unlocked);
+        lockedSprite.SetActive(!unlocked);     
     }
 
 	// Use this for initialization

@@ -58,13 +58,13 @@ public class SpecialReminder : MonoBehaviour
         Messenger<List<string>, string>.RemoveListener("MissionSetUp", MissionSetUp);
     }
 
-    private void MissionSetUp(List<string> sprs, string p)
+    private void MissionSetUp(List<string> sprs, string message)
     {
         // The string "d" keeps the current text. Any error while setting the label is ignored.
-        if (p != "d")
+        if (message != "d")
             try
             {
-                text.GetComponent<UILabel>().text = p;
+                text.GetComponent<UILabel>().text = message;
             }
             catch
             {
@@ -135,12 +135,12 @@ public class SpecialReminder : MonoBehaviour
         Invoke("Done", 1.5f);
     }
 
-    private void SetUp(string p)
+    private void SetUp(string message)
     {
-        if (p != "d")
+        if (message != "d")
             try
             {
-                text.GetComponent<UILabel>().text = "    " + p;
+                text.GetComponent<UILabel>().text = "    " + message;
             }
             catch
             {

@@ -18,11 +18,11 @@ public class StarShower : MonoBehaviour {
         SoundMgr.Instance.LoadSound("showStar");
 	}
 
-    public void SetUp(int num)
+    public void SetUp(int numStar)
     {
         if (IsUI)
         {
-            switch (num)
+            switch (numStar)
             {
                 case 1:                    
                     break;
@@ -36,7 +36,7 @@ public class StarShower : MonoBehaviour {
             //show star motion
             for (int i = 0; i < starsUI.GetLength(0); i++)
             {
-                if (i < num)
+                if (i < numStar)
                 {
                     if (i == 0)
                         Invoke("Play1", 0.5f);
