@@ -404,7 +404,7 @@ private void ClearAndCheck(float _scoreMult = 1f, bool isElc = false) {
             }
         }
     }
-    private float CalcNearPercent(int index, bool isForward = true) {
+    private float CalcNearStep(int index, bool isForward = true) {
         float result = 0.01f;
         if (index >= 0 && index < myList.Count) {
             if (isForward) {
@@ -792,7 +792,7 @@ public void CheckFireCollision(Vector3 pos) {
                         backingList.Insert(backingList.IndexOf(item) + 1, m);
                     }
                 } else {
-                    insertStep = CalcNearPercent(insertIndex);
+                    insertStep = CalcNearStep(insertIndex);
                     if (attractingList.Contains(item)) {
                         attractingList.Insert(attractingList.IndexOf(item) + 1, m);
                     }
@@ -1042,14 +1042,14 @@ private void CheckAttract(int index, bool addition = false) {
 /// </summary>
 /// <returns>插入索引</returns>
 /// <param name="baseIndex">Base index.</param>
-/// <param name="oriPercent">Ori percent.</param>
+/// <param name="baseStep">Base step.</param>
 /// <param name="myPos">自身位置.</param>
-private int GetInsertIndex(int baseIndex, float oriPercent, Vector3 myPos, int pathId = 0) {
-        float behindStep = oriPercent - 20f;
+private int GetInsertIndex(int baseIndex, float baseStep, Vector3 myPos, int pathId = 0) {
+        float behindStep = baseStep - 20f;
         if (behindStep < 50f) {
             return baseIndex;
         }
-        float aheadStep = oriPercent + 20f;
+        float aheadStep = baseStep + 20f;
         Vector3 behindPos = LevelMgr.Instance.GetPosByStep(behindStep, pathId);
         Vector3 aheadPos = LevelMgr.Instance.GetPosByStep(aheadStep, pathId);
         if (GetDistSqr(myPos, behindPos) < GetDistSqr(myPos, aheadPos)) {
