@@ -112,7 +112,7 @@ public class LevelChooseController : MonoBehaviour
 
 	private int lastPositionChapter = 1;
 
-	private float factor = (float)Screen.height / 965.6f / Screen.height;
+	private float factor = Screen.height / 965.6f / Screen.height;
 	
 	private void Awake(){
 		buyGiftDialog = GameObject.Find("/UIRoot/Camera/Panel/CenterAnchor/Shop").transform.Find("BuyGiftDialog").GetComponent<BuyGiftDialog>();
@@ -131,8 +131,8 @@ public class LevelChooseController : MonoBehaviour
 		oriPos.y = 0f;
 		unlockedLevel = Player.Instance.MaxStageId + 1;
 		passPar.gameObject.SetActive (false);
-		if (unlockedLevel > 56) {
-			unlockedLevel = 56;
+		if (unlockedLevel > MAXLEVEL) {
+			unlockedLevel = MAXLEVEL;
 		}
 		SetChapters ();
 		SetButtons ();
@@ -163,12 +163,12 @@ public class LevelChooseController : MonoBehaviour
 		if (Player.Instance.LastLevel > 0 && Player.Instance.PlayStageCount >= 5) {
 			
 			if(lastLevel > 10000){
-				int tempBossStage = lastLevel-10000;
+				int bossChapter = lastLevel-10000;
 				//代表播放了动画但Boss未移动
-				if(!Player.Instance.GetBossMoveIdList().Contains(tempBossStage + 1) && Player.Instance.GetPlayerBossStage(lastLevel) != null){
+				if(!Player.Instance.GetBossMoveIdList().Contains(bossChapter + 1) && Player.Instance.GetPlayerBossStage(lastLevel) != null){
 					SetPositionOffset(Player.Instance.MaxChapterId * 8 - 3); 
 				}else{
-					SetPositionOffset(tempBossStage * 8); 
+					SetPositionOffset(bossChapter * 8); 
 				}
 			}else{
 				SetPositionOffset(lastLevel);	
@@ -202,17 +202,17 @@ public class LevelChooseController : MonoBehaviour
 				bossTalkPanel.ShowBossWithPosition(chapters[Player.Instance.MaxChapterId - 1].transform.position);	
 			}
 		}else if(lastLevel > 10000){
-			int tempBossStage = lastLevel-10000;
-			if(!Player.Instance.GetBossMoveIdList().Contains(tempBossStage + 1)){
+			int bossChapter = lastLevel-10000;
+			if(!Player.Instance.GetBossMoveIdList().Contains(bossChapter + 1)){
 				if(Player.Instance.GetPlayerBossStage(lastLevel) != null){
 					SetPositionOffset(Player.Instance.MaxChapterId * 8 - 3); 
 					bossTalkPanel.Show(Player.Instance.MaxChapterId,2.0f);
 				}else{
-					SetPositionOffset(tempBossStage * 8); 
+					SetPositionOffset(bossChapter * 8); 
 					bossTalkPanel.ShowBossWithPosition(chapters[Player.Instance.MaxChapterId - 1].transform.position);
 				}
 			}else{
-				SetPositionOffset(tempBossStage * 8); 
+				SetPositionOffset(bossChapter * 8); 
 				bossTalkPanel.ShowBossWithPosition(chapters[Player.Instance.MaxChapterId - 1].transform.position);
 			}
 		}else{
@@ -232,11 +232,11 @@ public class LevelChooseController : MonoBehaviour
 						isStoryOpenPreparePanel = true;
 						guangquanPar.gameObject.SetActive(false);
 						
-						string bottomName1 = "UIRoot/LevelChooseMap/LevelChooseController/Buttons/" +
+						string bottomName = "UIRoot/LevelChooseMap/LevelChooseController/Buttons/" +
 							"LevelButton" + (levelNumber  + 1).ToString() + "/AnimatedSprite";
-						GameObject spriteAnimator1 = GameObject.Find(bottomName1);
-						tk2dSpriteAnimator buttonAnim1 = spriteAnimator1.GetComponent<tk2dSpriteAnimator>();
-						buttonAnim1.Play("lock"); 
+						GameObject spriteAnimator = GameObject.Find(bottomName);
+						tk2dSpriteAnimator buttonAnim = spriteAnimator.GetComponent<tk2dSpriteAnimator>();
+						buttonAnim.Play("lock"); 
 						
 						bossMovePath.onFinished = () =>{
 							isMove = true;
@@ -322,13 +322,13 @@ public class LevelChooseController : MonoBehaviour
 	}
 
 	private void MoveHeadToBoss(){
-		int tempIdx = levelNumber / 8;
-		if(tempIdx <= 0){
-			tempIdx = 0;
+		int chapterIndex = levelNumber / 8;
+		if(chapterIndex <= 0){
+			chapterIndex = 0;
 		}else{
-			tempIdx -= 1;
+			chapterIndex -= 1;
 		}
-		Vector3 toPosition = chapters[tempIdx].gameObject.transform.position + new Vector3(-50f , 50f , 0F);
+		Vector3 toPosition = chapters[chapterIndex].gameObject.transform.position + new Vector3(-50f , 50f , 0F);
 		iTween.MoveTo(headSprite , toPosition , 2);
 		Invoke("InvokeAutoOpenPreparePanel",1.5f);
 		Invoke("SetPassFalse" , 1.5f);
@@ -354,20 +354,20 @@ public class LevelChooseController : MonoBehaviour
 		iTween.ShakePosition (buttonAnim.gameObject, args);
 	}
 
-	public void PassAnim(int lastLevel , int star, bool flag){//前一个关卡
+	public void PassAnim(int lastLevel , int star, bool pass){//前一个关卡
 		Debug.Log ("PassAnim");
 		levelNumber = lastLevel;
 		starNumber = star;
-		isPass = flag;
+		isPass = pass;
 		headSprite.transform.position = buttons[levelNumber - 1].gameObject.transform.position + new Vector3(-40f, 40f, 0f);
 		guangquanPar.gameObject.SetActive (false);
-		StarShake (lastLevel , star, flag);
+		StarShake (lastLevel , star, pass);
 
-		string bottomName1 = "UIRoot/LevelChooseMap/LevelChooseController/Buttons/" +
+		string bottomName = "UIRoot/LevelChooseMap/LevelChooseController/Buttons/" +
 			"LevelButton" + (levelNumber + 1).ToString () + "/AnimatedSprite";
-		GameObject spriteAnimator1 = GameObject.Find (bottomName1);
-		tk2dSpriteAnimator buttonAnim1 = spriteAnimator1.GetComponent<tk2dSpriteAnimator> ();
-		buttonAnim1.Play ("lock"); 
+		GameObject spriteAnimator = GameObject.Find (bottomName);
+		tk2dSpriteAnimator buttonAnim = spriteAnimator.GetComponent<tk2dSpriteAnimator> ();
+		buttonAnim.Play ("lock"); 
 			Invoke ("OpenDoor" , star*0.2f + 2.0f);
 			Invoke ("MoveHeadSpr" , star*0.2f + 1.3f);
 			Invoke ("ShowSprite" , star*0.2f + 2.3f);
@@ -424,11 +424,11 @@ public class LevelChooseController : MonoBehaviour
 		StarShake (8 , 3, true);
 	}
 
-	private void StarShake(int lastLevel , int star, bool flag = false){//前一个关卡
+	private void StarShake(int lastLevel , int star, bool pass = false){//前一个关卡
 		if(lastLevel > 10000) return;
 		levelNumber = lastLevel;
 		starNumber = star;
-		isPass = flag;
+		isPass = pass;
 		SetObjPos(lastLevel);
 		SetInitSprite (lastLevel, star, isPass);
 		Invoke ("UseShake" , 1f);
@@ -467,10 +467,10 @@ public class LevelChooseController : MonoBehaviour
 		iTween.ScaleFrom(bigStar,new Vector3(2,2,2),1);
 	}
 
-	private void SetObjActive(bool flag1, bool flag2, bool flag3){
-		smallStar.SetActive (flag1);
-		midStar.SetActive (flag2);
-		bigStar.SetActive (flag3);
+	private void SetObjActive(bool showSmallStar, bool showMidStar, bool showBigStar){
+		smallStar.SetActive (showSmallStar);
+		midStar.SetActive (showMidStar);
+		bigStar.SetActive (showBigStar);
 	}
 
 	private void SetObjPos(int index){
@@ -479,7 +479,7 @@ public class LevelChooseController : MonoBehaviour
 		bigStar.transform.position = buttons [index - 1].transform.position + new Vector3 (15.5f, 13.5f, 0f);
 	}
 
-	private void SetInitSprite(int level, int star, bool flag){
+	private void SetInitSprite(int level, int star, bool pass){
 		string bottomName = "UIRoot/LevelChooseMap/LevelChooseController/Buttons/" +
 			"LevelButton" + level.ToString () + "/AnimatedSprite";
 		GameObject spriteAnimator = GameObject.Find (bottomName);
@@ -575,13 +575,13 @@ public class LevelChooseController : MonoBehaviour
 						headSprite.transform.position = buttons[i - 1].gameObject.transform.position + new Vector3(-40f, 40f, 0f);
 					} else {
 						guangquanPar.gameObject.SetActive (false);
-						int tempIdx = i / 8;
-						if(tempIdx <= 0){
-							tempIdx = 0;
+						int chapterIndex = i / 8;
+						if(chapterIndex <= 0){
+							chapterIndex = 0;
 						}else{
-							tempIdx -= 1;
+							chapterIndex -= 1;
 						}
-						headSprite.transform.position = chapters[tempIdx].gameObject.transform.position + new Vector3(-50f, 50f, 0F);
+						headSprite.transform.position = chapters[chapterIndex].gameObject.transform.position + new Vector3(-50f, 50f, 0F);
 					}
 				}
 			} else {
@@ -671,8 +671,8 @@ public class LevelChooseController : MonoBehaviour
 			}
 			if(gesture.Phase == ContinuousGesturePhase.Ended){
 				isDraging = false;
-				float endTime = Time.time - startTime;
-				speedY = gesture.TotalMove.y / endTime;	
+				float dragDuration = Time.time - startTime;
+				speedY = gesture.TotalMove.y / dragDuration;	
 			}
 		}
 	}
