@@ -11,7 +11,7 @@ public class BossTalkPanel: MonoBehaviour {
     private GameObject panelBossSpriteObj;
     private string[] strs = { "年轻的冒险者，\n我在后面等着你，\n有种你来打我啊！", "算你狠！\n有种你再揍我一次！", "我就不信你敢再揍我一次！",
         "好吧...\n没什么好说的，\n那就再揍我一次吧！"};
-    private int flag = 0;
+    private int rotationStep = 0;
 
     private void Awake() {
         label = transform.FindChild("BossTalk/Background/Label").gameObject.GetComponent<UILabel>();
@@ -30,12 +30,12 @@ public class BossTalkPanel: MonoBehaviour {
 
     void Update() {
         if (tweenRotation == null) {
-            if (flag == 1) {
+            if (rotationStep == 1) {
                 tweenRotation = TweenUtil.AddTweenRotation(panelBossSpriteObj, new Vector3(0, 0, -20), new Vector3(0, 0, 15), 0.12f, delegate () {
                     this.tweenRotationFinish();
 
                 });
-            } else if (flag == 2) {
+            } else if (rotationStep == 2) {
                 tweenRotation = TweenUtil.AddTweenRotation(panelBossSpriteObj, new Vector3(0, 0, 15), Vector3.zero, 0.1f, delegate () {
                     this.tweenRotationFinish();
                 });
@@ -71,7 +71,7 @@ public class BossTalkPanel: MonoBehaviour {
    
 
     public void tweenPositionFinish() {
-        flag = 0;
+        rotationStep = 0;
         tweenRotation = TweenUtil.AddTweenRotation(panelBossSpriteObj, Vector3.zero, new Vector3(0, 0, -20), 0.05f, delegate () {
             this.tweenRotationFinish();
         });
@@ -79,7 +79,7 @@ public class BossTalkPanel: MonoBehaviour {
     public void tweenRotationFinish() {
         Destroy(tweenRotation);
         tweenRotation = null;
-        flag = flag + 1;
+        rotationStep = rotationStep + 1;
     }
 
 }

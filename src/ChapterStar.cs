@@ -11,7 +11,7 @@ public class ChapterStar : MonoBehaviour {
 	}
 
 	public void Refresh(){
-		int totalLevel = Player.Instance.MaxChapterId;
-		label.text = Player.Instance.GetTotalStar () + "/" + ((totalLevel - 1) * 3 + (Player.Instance.MaxStageId + 1) * 3);
+		int maxChapterId = Player.Instance.MaxChapterId;
+		label.text = Player.Instance.GetTotalStar () + "/" + ((maxChapterId - 1) * 3 + (Player.Instance.MaxStageId + 1) * 3);
 	}
 }

@@ -27,8 +27,8 @@ public class FighterPreparedPanel : MonoBehaviour {
         Debug.Log("MapThumbnail/Chapter" + Player.Instance.CurChapter + "Thumbnail-Atlas");
         map.atlas = Resources.Load("MapThumbnail/Chapter" + Player.Instance.CurChapter + "Thumbnail-Atlas", typeof(UIAtlas)) as UIAtlas;
 
-        UIWidget ww = GameObject.Find("TaskBottom").GetComponent<UIWidget>();
-        ww.width = Screen.width;
+        UIWidget taskBottomWidget = GameObject.Find("TaskBottom").GetComponent<UIWidget>();
+        taskBottomWidget.width = Screen.width;
 
     }
 
@@ -56,29 +56,28 @@ public class FighterPreparedPanel : MonoBehaviour {
     }
 
     private void ShowConditionVictory(Stage stage) {
-        List<VictoryCondition> cs = stage.GetVictoryConditionList();
-        int count = cs.Count;
-        switch (count) {
+        List<VictoryCondition> conditions = stage.GetVictoryConditionList();
+        switch (conditions.Count) {
             case 1:
                 task1.SetActive(true);
-                task1.GetComponentInChildren<UILabel>().text = cs[0].Description;
+                task1.GetComponentInChildren<UILabel>().text = conditions[0].Description;
                 task2.SetActive(false);
                 task3.SetActive(false);
                 break;
             case 2:
                 task1.SetActive(true);
-                task1.GetComponentInChildren<UILabel>().text = cs[0].Description;
+                task1.GetComponentInChildren<UILabel>().text = conditions[0].Description;
                 task2.SetActive(true);
-                task2.GetComponentInChildren<UILabel>().text = cs[1].Description;
+                task2.GetComponentInChildren<UILabel>().text = conditions[1].Description;
                 task3.SetActive(false);
                 break;
             case 3:
                 task1.SetActive(true);
-                task1.GetComponentInChildren<UILabel>().text = cs[0].Description;
+                task1.GetComponentInChildren<UILabel>().text = conditions[0].Description;
                 task2.SetActive(true);
-                task2.GetComponentInChildren<UILabel>().text = cs[1].Description;
+                task2.GetComponentInChildren<UILabel>().text = conditions[1].Description;
                 task3.SetActive(true);
-                task3.GetComponentInChildren<UILabel>().text = cs[2].Description;
+                task3.GetComponentInChildren<UILabel>().text = conditions[2].Description;
                 break;
         }
     }

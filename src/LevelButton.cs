@@ -55,14 +55,14 @@ public class LevelButton : MonoBehaviour {
 			goldObj.SetActive(false);
 		}else{
 			PlayerStage playerStage = Player.Instance.GetPlayerStage(index);
-			int tempGold = 0;
+			int collectedGold = 0;
 			if(playerStage != null || index == Player.Instance.MaxStageId + 1){
 				goldObj.transform.localPosition = new Vector3 (3f, -55f, 0f);
 				if(playerStage != null){
-					tempGold = playerStage.Gold;
+					collectedGold = playerStage.Gold;
 				}
 			}
-			int leftGold = Mathf.Max(goldStage.Gold - tempGold,0);
+			int leftGold = Mathf.Max(goldStage.Gold - collectedGold,0);
 
 			goldTextMesh.text = leftGold.ToString();
 			goldTextMesh.Commit ();

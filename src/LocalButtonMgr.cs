@@ -26,10 +26,10 @@ public class LocalButtonMgr:MonoBehaviour
 
         // The shop button and the profile head both use btn_cannon_ plus the equipped cannon id,
         // e.g. id 4 gives btn_cannon_4; RoleObj.Select rewrites the same two sprites.
-        UISprite headSpritePic = roleShopButtonObj.GetComponentInChildren<UISprite>();
-        headSpritePic.spriteName = "btn_cannon_" + Player.Instance.CurCannonId;
-        UISprite icon = headSpriteObj.GetComponentInChildren<UISprite>();
-        icon.spriteName = "btn_cannon_" + Player.Instance.CurCannonId;
+        UISprite roleShopIcon = roleShopButtonObj.GetComponentInChildren<UISprite>();
+        roleShopIcon.spriteName = "btn_cannon_" + Player.Instance.CurCannonId;
+        UISprite headIcon = headSpriteObj.GetComponentInChildren<UISprite>();
+        headIcon.spriteName = "btn_cannon_" + Player.Instance.CurCannonId;
 
         #region 判断幸运礼包时间问题
         // LuckyTime stays at DateTime.MinValue until LuckyGiftDialog.Buy stores a time, so the

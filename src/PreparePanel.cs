@@ -319,8 +319,7 @@ public class PreparePanel : BaseDialog
         if (lastRedLive != null)
         {
             live.SetActive(true);
-            Vector3 liveWorldPos = lastRedLive.transform.position;
-            live.transform.position = liveWorldPos;
+            live.transform.position = lastRedLive.transform.position;
 
             iTween.MoveTo(live, iTween.Hash("position", playButtonTransform.position, "time", 1f, "easetype", iTween.EaseType.linear, "oncomplete", "LiveMoveOnComplete", "oncompletetarget", gameObject));
         }
