@@ -35,8 +35,7 @@ public class CannonChoicePoints : MonoBehaviour {
 
 		// 将父物体移动到屏幕中间
 		Vector3 parentPos = this.gameObject.transform.localPosition;
-		Vector3 newPos = new Vector3(-1.0f * gridWidth * amount / 2, parentPos.y, parentPos.z);
-		this.gameObject.transform.localPosition = newPos;
+		this.gameObject.transform.localPosition = new Vector3(-1.0f * gridWidth * amount / 2, parentPos.y, parentPos.z);
 
 		pointObj.SetActive (false);
 	}

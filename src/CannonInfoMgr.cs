@@ -39,7 +39,7 @@ public class CannonInfoMgr : MonoBehaviour {
 		System.Collections.Generic.List<Cannon> cannonList = ResourcesMgr.Instance.CannonList;
 		PlayerCannon playerCannon = Player.Instance.GetCurPlayerCannon ();
 		foreach (Cannon cannon in cannonList) {
-			GameObject cannonSpriteObj =  GameObject.Instantiate(tmpCannonSprite.gameObject) as GameObject;
+			GameObject cannonSpriteObj =  GameObject.Instantiate(tmpCannonSprite.gameObject);
 			cannonSpriteObj.transform.parent = this.gameObject.transform;
 			cannonSpriteObj.transform.localScale = tmpCannonSprite.gameObject.transform.localScale;
 			cannonSpriteObj.SetActive (true);

@@ -143,7 +143,7 @@ public class CannonModuleScript : BaseModuleScript {
 					break;
 				}
 			}
-			draggablePanel.SetDragAmount((float)i / (float)(cannonList.Count - 1), 1.0f, false);
+			draggablePanel.SetDragAmount((float)i / (cannonList.Count - 1), 1.0f, false);
 			cannonInfoMgr.Recenter();
 			choiceCannon = cannonList[i];	// 左键
 			CloseAllRoleSound();
@@ -165,7 +165,7 @@ public class CannonModuleScript : BaseModuleScript {
 					break;
 				}
 			}
-			draggablePanel.SetDragAmount((float)i / (float)(cannonList.Count - 1), 1.0f, false);
+			draggablePanel.SetDragAmount((float)i / (cannonList.Count - 1), 1.0f, false);
 			cannonInfoMgr.Recenter();
 			choiceCannon = cannonList[i];	// 右键
 			CloseAllRoleSound();
@@ -225,8 +225,8 @@ public class CannonModuleScript : BaseModuleScript {
 			} else {
 				// 升级飞船 发送升级飞船的请求
 				isLevelUp = true;
-				PlayerCannon tmpPC = playerDAO.UpgradeCannon (player, pCannon);
-				pCannon.Level = tmpPC.Level;
+				PlayerCannon upgradedCannon = playerDAO.UpgradeCannon (player, pCannon);
+				pCannon.Level = upgradedCannon.Level;
 				if (choiceCannon.MaxLevel < pCannon.Level) {		// 防止客户端比服务端少钱时，突破最高等级
 					pCannon.Level = choiceCannon.MaxLevel;
 				}

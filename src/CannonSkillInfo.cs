@@ -51,19 +51,19 @@ public class CannonSkillInfo : MonoBehaviour {
 		CannonLevel curCL = cannon.GetCannonLevels () [plevel];
 
 		// 刷新技能条
-		value1Slider.value = curCL.GetSkillValueDic () [16] / maxCL.GetSkillValueDic () [16];
-		value2Slider.value = curCL.GetSkillValueDic () [13] / maxCL.GetSkillValueDic () [13];
+		value1Slider.value = curCL.GetSkillValueDic () [(int)Skill.SCOREPOWER] / maxCL.GetSkillValueDic () [(int)Skill.SCOREPOWER];
+		value2Slider.value = curCL.GetSkillValueDic () [(int)Skill.GOLDPOWER] / maxCL.GetSkillValueDic () [(int)Skill.GOLDPOWER];
 		value3Slider.value = curCL.GetSkillValueDic () [11] / maxCL.GetSkillValueDic () [11];
 
 		// 刷新上方技能值显示
-		value1.text = (curCL.GetSkillValueDic () [16] * 100) + "%";
-		value2.text = (curCL.GetSkillValueDic () [13] * 100) + "%";
+		value1.text = (curCL.GetSkillValueDic () [(int)Skill.SCOREPOWER] * 100) + "%";
+		value2.text = (curCL.GetSkillValueDic () [(int)Skill.GOLDPOWER] * 100) + "%";
 		value3.text = (curCL.GetSkillValueDic () [11] * 100) + "%";
 
 		// 刷新下方技能值显示
 		CannonLevel nextCL = (plevel + 1) <= maxLevel ? cannon.GetCannonLevels () [plevel + 1] : maxCL;
-		nextValue1.text = (nextCL.GetSkillValueDic () [16] * 100) + "%";
-		nextValue2.text = (nextCL.GetSkillValueDic () [13] * 100) + "%";
+		nextValue1.text = (nextCL.GetSkillValueDic () [(int)Skill.SCOREPOWER] * 100) + "%";
+		nextValue2.text = (nextCL.GetSkillValueDic () [(int)Skill.GOLDPOWER] * 100) + "%";
 		nextValue3.text = (nextCL.GetSkillValueDic () [11] * 100) + "%";
 
 		// 等级显示

@@ -9,8 +9,8 @@ public class CannonSprite : MonoBehaviour {
 	void Start () {
 		// 加载图片
 		if (cannon != null) {
-			string CDN_URL = Application.persistentDataPath + "/" + cannon.Img + ".png";
-			LoadImgs.LoadPersistentDataPathImg (cannon.Img, CDN_URL, texture);
+			string imgPath = Application.persistentDataPath + "/" + cannon.Img + ".png";
+			LoadImgs.LoadPersistentDataPathImg (cannon.Img, imgPath, texture);
 		}
 	}
 

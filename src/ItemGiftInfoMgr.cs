@@ -49,7 +49,7 @@ public class ItemGiftInfoMgr : MonoBehaviour {
 			if(timeSpan.TotalSeconds < 0.2) {
 				return;
 			}
-			ItemGiftInfo info = (ItemGiftInfo)obj.GetComponent<ItemGiftInfo>();
+			ItemGiftInfo info = obj.GetComponent<ItemGiftInfo>();
 			Debug.Log(info.Goods.Name);
 			
 			Player player = Player.Instance;
