@@ -35,7 +35,7 @@ public class BagMgr : BaseDialog {
         }
 
         foreach (PlayerItem playerItem in allPlayerItemList) {
-            GameObject obj = Instantiate(propPre.gameObject) as GameObject;
+            GameObject obj = Instantiate(propPre.gameObject);
             obj.transform.parent = grid.transform;
             obj.transform.localScale = propPre.transform.localScale;
             obj.transform.localPosition = propPre.transform.localPosition;
@@ -49,9 +49,9 @@ public class BagMgr : BaseDialog {
 
         for (int i = 0; i < propList.Count; i++)
         {
-            int j = i / 4;
-            int m = i % 4;
-            switch (j)
+            int row = i / 4;
+            int column = i % 4;
+            switch (row)
             {
                 case 0:
                     pointY = 148.4f;
@@ -67,7 +67,7 @@ public class BagMgr : BaseDialog {
                     break;
             }
 
-            switch (m)
+            switch (column)
             {
                 case 0:
                     propList[i].transform.localPosition = new Vector3(-172.8f, pointY, 0);

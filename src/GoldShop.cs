@@ -21,7 +21,7 @@ public class GoldShop : BaseDialog
     private List<GoldShopItem> goldShopItemList = new List<GoldShopItem>();
 
     private int invokeIndex = 0;
-    private int _invokeIndex = 0;
+    private int backInvokeIndex = 0;
 
     public GoldShop()
     {
@@ -78,15 +78,15 @@ public class GoldShop : BaseDialog
         {
             if (goods.ShowInShop && goods.ItemType == ItemType.Gold)
             {
-                GoldShopItem itemGo = ((GameObject)GameObject.Instantiate(this.goldShopItem.gameObject)).GetComponent<GoldShopItem>();
-                itemGo.transform.parent = grid.transform;
-                itemGo.transform.localScale = Vector3.one;
-                itemGo.gameObject.SetActive(true);
+                GoldShopItem shopItem = GameObject.Instantiate(this.goldShopItem.gameObject).GetComponent<GoldShopItem>();
+                shopItem.transform.parent = grid.transform;
+                shopItem.transform.localScale = Vector3.one;
+                shopItem.gameObject.SetActive(true);
 
-                itemGo.goldShop = this;
-                itemGo.Refresh(goods);
+                shopItem.goldShop = this;
+                shopItem.Refresh(goods);
 
-                goldShopItemList.Add(itemGo);
+                goldShopItemList.Add(shopItem);
             }
         }
         this.grid.transform.localPosition = new Vector3(-Screen.width / 2 - 500, 0, 0);
@@ -222,9 +222,9 @@ public class GoldShop : BaseDialog
     /// </summary>
     private void BackHideGoldShopItems()
     {
-        GoldShopItem goldShopItem = this.goldShopItemList[this._invokeIndex % this.goldShopItemList.Count];
+        GoldShopItem goldShopItem = this.goldShopItemList[this.backInvokeIndex % this.goldShopItemList.Count];
         Vector3 oldPos = goldShopItem.transform.localPosition;
         TweenUtil.AddTweenPosition(goldShopItem.gameObject, new Vector3(oldPos.x, oldPos.y, 0), new Vector3(0, oldPos.y, 0), 0.15f, null);
-        this._invokeIndex++;
+        this.backInvokeIndex++;
     }
 }

@@ -27,8 +27,7 @@ public class GoldShopItem : MonoBehaviour {
 		buyButton = transform.Find("Button").GetComponent<UIButton>();
 		
 		List<EventDelegate> onClick = new List<EventDelegate>();
-        EventDelegate ed = new EventDelegate(this, "OnClick");
-        onClick.Add(ed);
+        onClick.Add(new EventDelegate(this, "OnClick"));
         buyButton.onClick = onClick;
 		
 		isInit = true;

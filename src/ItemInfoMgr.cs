@@ -36,8 +36,8 @@ public class ItemInfoMgr : MonoBehaviour {
 				obj.transform.parent = tmpGrid.transform;
 				obj.transform.localScale = itemInfoObj.transform.localScale;
 				obj.SetActive(true);
-				ItemInfo goldInfo = obj.GetComponent<ItemInfo>();
-				goldInfo.SetGoods(goods);
+				ItemInfo itemInfo = obj.GetComponent<ItemInfo>();
+				itemInfo.SetGoods(goods);
 				itemInfoList.Add(obj);
 			}
 		}
@@ -48,7 +48,7 @@ public class ItemInfoMgr : MonoBehaviour {
 	public void Refresh(ItemType itemType) {
 		DestoryItemInfoList();
 		initPanel();
-		GameObject tmpObj = Instantiate(grid.gameObject) as GameObject;
+		GameObject tmpObj = Instantiate(grid.gameObject);
 		tmpObj.transform.parent = grid.transform.parent;
 		tmpObj.transform.localPosition = grid.transform.localPosition;
 		tmpObj.transform.localScale = grid.transform.localScale;

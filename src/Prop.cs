@@ -28,11 +28,11 @@ public class Prop : MonoBehaviour
         }
     }
 
-    void SetActive(bool flag)
+    void SetActive(bool active)
     {
-        propSprite.gameObject.SetActive(flag);
-        propNumber.gameObject.SetActive(flag);
-        boxCollider.enabled = flag;
+        propSprite.gameObject.SetActive(active);
+        propNumber.gameObject.SetActive(active);
+        boxCollider.enabled = active;
     }
 
 	// Use this for initialization

@@ -8,13 +8,13 @@ public class PropInfo : MonoBehaviour {
 	
 	}
 
-    public void SetUp(PlayerItem playerItem, Transform transform)
+    public void SetUp(PlayerItem playerItem, Transform propTransform)
     {
         if (playerItem != null)
         {
             gameObject.SetActive(true);
 
-            gameObject.transform.localPosition = transform.localPosition + new Vector3(20, -100.0F, 0);
+            gameObject.transform.localPosition = propTransform.localPosition + new Vector3(20, -100.0F, 0);
 
             Item item = ResourcesMgr.Instance.GetItem(playerItem.ItemId);
             nameLabel.text = item.Name;

@@ -61,7 +61,7 @@ public class RoleShop : BaseDialog
             // relies on, and is filled for its page; the grid is then told to reposition.
             for (int i = roleObjCollectionCount - 1; i >= 0; i--)
             {
-                GameObject go = Instantiate(initRoleObjCollection.gameObject) as GameObject;
+                GameObject go = Instantiate(initRoleObjCollection.gameObject);
                 go.SetActive(true);
                 go.transform.parent = centerOnChild.transform;
                 go.transform.localPosition = Vector3.zero;
@@ -78,15 +78,15 @@ public class RoleShop : BaseDialog
             // nothing changes here.
             centerOnChild.onFinished = delegate
                                            {
-                                               GameObject gameObject = centerOnChild.centeredObject;
-                                               if (gameObject != null && roleObjCollections.Length > 1)
+                                               GameObject centeredObject = centerOnChild.centeredObject;
+                                               if (centeredObject != null && roleObjCollections.Length > 1)
                                                {
-                                                   if (gameObject.name.Equals("RoleObjCollection1"))
+                                                   if (centeredObject.name.Equals("RoleObjCollection1"))
                                                    {
                                                        leftButton.gameObject.SetActive(false);
                                                        rightButton.gameObject.SetActive(true);
                                                    }
-                                                   else if (gameObject.name.Equals("RoleObjCollection" +
+                                                   else if (centeredObject.name.Equals("RoleObjCollection" +
                                                                                    roleObjCollections.Length))
                                                    {
                                                        leftButton.gameObject.SetActive(true);
@@ -265,14 +265,14 @@ public class RoleShop : BaseDialog
                 // -123 and 123 pick slot 1, and lower taps pick slot 2.
                 float y = e.Position.y;
                 int height = 212 * Screen.height / 960;
-                float yy = y - Screen.height / 2;
+                float offsetY = y - Screen.height / 2;
                 height += 35 * Screen.height / 960;
                 RoleObjCollection roleObjCollection = centerOnChild.centeredObject.GetComponent<RoleObjCollection>();
-                if (yy > height / 2)
+                if (offsetY > height / 2)
                 {
                     roleObjCollection.GetRoleObj(0).Select();
                 }
-                else if (yy <= height / 2 && yy > -height / 2)
+                else if (offsetY <= height / 2 && offsetY > -height / 2)
                 {
                     roleObjCollection.GetRoleObj(1).Select();
                 }

@@ -17,22 +17,22 @@ public class TitleMgr : MonoBehaviour {
 	}
 
 	public void Refresh (ItemType itemType) {
-		BuyModuleTitleButtonScript item = null;
+		BuyModuleTitleButtonScript choiceButton = null;
 		switch (itemType) {
 		case ItemType.Diamond :
-			item = diamondButton;
+			choiceButton = diamondButton;
 			break;
 		case ItemType.Gold :
-			item = goldButton;
+			choiceButton = goldButton;
 			break;
 		case ItemType.Live :
-			item = liveButton;
+			choiceButton = liveButton;
 			break;
 		}
 		liveButton.Refresh (TitleButtonStatus.Unchoice);
 		goldButton.Refresh (TitleButtonStatus.Unchoice);
 		diamondButton.Refresh (TitleButtonStatus.Unchoice);
-		item.Refresh (TitleButtonStatus.Choice);
+		choiceButton.Refresh (TitleButtonStatus.Choice);
 	}
 
 }
